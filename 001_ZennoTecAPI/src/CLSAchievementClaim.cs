@@ -1,0 +1,30 @@
+using System;
+using System.Json;
+
+namespace ZennoTec.API
+{
+    /// <summary>
+    /// Typed view of one player's progress on one achievement, built from a reply entry.
+    /// </summary>
+    public class CLSAchievementClaim : CLSObject
+    {
+        public String PlayerApiReference { get; set; }
+        public String AchievementApiReference { get; set; }
+        public Double Progress { get; set; }
+        public Boolean Done { get; set; }
+        public DateTime Updated { get; set; }
+
+        /// <summary>
+        /// Must keep exactly this internal JsonObject signature, since the context looks it up by
+        /// reflection.
+        /// </summary>
+        internal CLSAchievementClaim(JsonObject projectJson)
+        {
+            PlayerApiReference = projectJson["playerReference"];
+            AchievementApiReference = projectJson["achievementReference"];
+            Progress = projectJson["progress"];
+            Done = projectJson["done"];
+            Updated = DateTime.Parse(projectJson["updated"]);
+        }
+    }
+}

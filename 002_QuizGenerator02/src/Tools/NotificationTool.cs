@@ -1,0 +1,9 @@
+using System;
+
+namespace QuizGenerator02.Tools
+{
+    public class NotificationTool
+    {
+        public delegate void NotificationDelegate(String title, String message);
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Threading.Tasks;
+using LannoTia.Tools;
+using Newtonsoft.Json.Linq;
+using BelveVex.Tools;
+
+namespace QuizGenerator02.Tools
+{
+    /// <summary>
+    /// Wiki data.
+    /// </summary>
+    class WikiDataTools
+    {
+        /// <summary>
+        /// Url for Json.
+        /// </summary>
+        /// <returns>The by identifier.</returns>
+        /// <param name="id">Identifier.</param>
+        public static string JsonById(string id)
+        {
+            return $"https://www.wikidata.org/wiki/Special:EntityData/{id}.json";
+        }
+
+        /// <summary>
+        /// Id By name.
+        /// </summary>
+        /// <returns>The by name.</returns>
+        /// <param name="name">Name.</param>
+        /// <param name="lang">Lang.</param>
+        public async static Task<string> IdByName(string name, Language lang)
+        {
+            return await IdByName(name, lang.ShortString);
+        }
+
+		/// <summary>
+		/// Id By name.
+		/// </summary>
+		/// <returns>The by name.</returns>
+		/// <param name="name">Name.</param>
+		/// <param name="lang">Lang.</param>
+		public async static Task<string> IdByName(string name, string lang)
+        {
+            // A null language falls back to the app's main language.
+            if (lang == null)
+            {
+                lang = Config.MainLanguage.ShortString;
+            }
+
+            // The title is escaped so spaces and symbols survive in the query; a null name is sent
+            // as an empty title.
+            string request = $"https://www.wikidata.org/w/api.php?action=wbgetentities&format=json&sites={lang}wiki&titles={Uri.EscapeDataString(name ?? "")}";
+            string jsonResult = await HttpTool.getStringFromUrl(request);
+            Log.Trace($"request:{request}; result: {jsonResult}");
+            var rawJson = JObject.Parse(jsonResult);
+            var way = rawJson.SelectToken("entities");
+            if (way != null)
+            {
+                // Only the first key under "entities" is returned; null comes back when that
+                // section is absent or empty.
+                foreach (var k in (JObject)way)
+                {
+                    return k.Key;
+                }
+            }
+            return null;
+        }
+	}
+}

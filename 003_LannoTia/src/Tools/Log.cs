@@ -1,0 +1,1 @@
+namespace LannoTia.Tools {public class Log {public static void Trace(string log) {}}}

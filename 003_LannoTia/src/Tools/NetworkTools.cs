@@ -1,0 +1,2 @@
+using System;using System.Linq;using Xamarin.Essentials;
+namespace LannoTia.Tools {public static class NetworkTools {public enum Connection {NoInternet,MobilInternet,WLan}public static Connection GetConnection() {if(Connectivity.NetworkAccess==NetworkAccess.Internet) {if(Connectivity.ConnectionProfiles.Contains(ConnectionProfile.WiFi))return Connection.WLan;return Connection.MobilInternet;}return Connection.NoInternet;}}}

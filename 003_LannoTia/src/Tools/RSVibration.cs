@@ -1,0 +1,2 @@
+using System;using System.Threading;using Xamarin.Essentials;
+namespace LannoTia.Tools {public class RSVibration {public static void Vibrate(long ms=500) {if((bool)RSPrefs.Vibration) {try {TimeSpan duration=TimeSpan.FromMilliseconds(ms);Xamarin.Essentials.Vibration.Vibrate(ms);}catch(Exception) {}}}public static void VibrateGood() {if((bool)RSPrefs.Vibration) {try {Vibrate(200);Thread.Sleep(200);Vibrate(100);Thread.Sleep(100);Vibrate(500);}catch(Exception) {}}}public static void VibrateBad() {Vibrate(1000);}}}

@@ -1,0 +1,12 @@
+/*
+ * Declares an empty class with only a default constructor.
+ */
+namespace BelveVex.Tools
+{
+    public class EVRERENImageHelper
+    {
+        public EVRERENImageHelper()
+        {
+        }
+    }
+}
