@@ -89,7 +89,7 @@ namespace QuizGenerator02
                 Category category = new Category(CategoryNameEditor.Text, ResultsEntity);
                 // The double-space replace only shrinks the indentation of the indented JSON text.
                 // It also touches any string value that contains two spaces in a row.
-                String content = category.getJSONObject().ToString().Replace("  ", " ");
+                String content = category.getJSONObject(new Dictionary<string, string>()).ToString().Replace("  ", " ");
                 Log.Trace("jCategory: " + content);
 
                 var date = DateTime.Now;

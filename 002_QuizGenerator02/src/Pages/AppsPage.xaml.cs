@@ -9,10 +9,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 
-using App = QuizGenerator02.Tools.App;
 
 namespace QuizGenerator02.Pages
 {
+using App = QuizGenerator02.Tools.App;
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppsPage : ContentPage
     {

@@ -69,24 +69,6 @@ namespace QuizGenerator02.Pages
                 {
                     bool found = false;
 
-                    //First check, if there is a true-false level -------------
-                    foreach (var lvl in Level.AllLevels)
-                    {
-                        if (lvl.Questions[0].RightAnswerEntity.Cat == cat)
-                        {
-                            if (lvl.qType == (cat.CategoryNr % 2 == 0 ? QuestionType.trueorfalseimage : QuestionType.trueorfalsetext))
-                            {
-                                GamePage gp = new GamePage(lvl);
-                                gp.Start();
-                                Application.Current.MainPage.Navigation.PushAsync(gp);
-                                found = true;
-                                break;
-                            }
-                        }
-                    }
-
-
-
                     //No true-false level found, set where it fits ------------
                     if (found == false)
                     {

@@ -351,7 +351,7 @@ namespace QuizGenerator02.Pages
 
                 // finish level!
                 var res = level.GetResult();
-                if (res.isWon)
+                if (res.HighScore)
                 {
                     RSSound.LevelUp.Play();
                 }
@@ -416,7 +416,7 @@ namespace QuizGenerator02.Pages
                 }
 
 
-                ShowPopupDialog(res.ResultTitle, le, false);
+                ShowPopupDialog(res.title, le, false);
 
             }
             else

@@ -1,6 +1,5 @@
 using LannoTia;
 using LannoTia.Pages;
-using LannoTia.SolmeLia;
 using LannoTia.Tools;
 using LannoTia.Views;
 using System;

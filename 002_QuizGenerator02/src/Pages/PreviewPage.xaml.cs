@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using LannoTia.Pages;
 using LannoTia.Tools;
-using QuizGenerator02.Informatics;
 using QuizGenerator02.Views;
 using QuizData;
 using QuizGenerator02.Structure;

@@ -3,11 +3,9 @@ using Xamarin.Forms.Xaml;
 using BelveVex.Tools;
 using TranslatorLibrary;
 using LannoTia;
-using static QuizGenerator02.BoxSettings;
 using System.Runtime.CompilerServices;
 using System.Linq;
 using Plugin.InAppBilling;
-using RSForms.Sources;
 using System.Security.Cryptography;
 
 namespace QuizGenerator02.Pages {

@@ -300,7 +300,7 @@ namespace QuizGenerator02.QuizStructure
             }
 
             var filename = PlatformTools.GetPath("quiz.json");
-            RSAFiles.OverwriteIfChanges(filename, joutput.ToString());
+            EVRERENFiles.OverwriteIfChanges(filename, joutput.ToString());
             Log.Trace("filename: " + filename);
 
             Finished?.Invoke(output);

@@ -123,7 +123,7 @@ namespace QuizGenerator02.RSPages
                     // navigation that is not similar to it is sent to the system browser and
                     // cancelled here, so links followed inside a page leave the embedded view.
                     string u = Uri.UnescapeDataString(s.Url);
-                    if (!source.IsSimilar(u))
+                    if (!StringTools.IsSimilar(source, u))
                     {
                         try
                         {
@@ -143,7 +143,7 @@ namespace QuizGenerator02.RSPages
                     // If the embedded view still ends up on an unrelated address, it is pointed
                     // back at the current button's URL. This assumes a web button was chosen
                     // first, because currentAb is set only in ClickWebViewButton.
-                    if (!source.IsSimilar(u))
+                    if (!StringTools.IsSimilar(source, u))
                     {
                         wv.Source = new UrlWebViewSource() { Url = currentAb.GetUrl() };
                     }

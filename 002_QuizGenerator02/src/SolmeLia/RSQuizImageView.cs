@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using LannoTia;
 using LannoTia.Pages;
 using LannoTia.Tools;
 using LannoTia.Views;

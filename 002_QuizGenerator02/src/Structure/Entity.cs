@@ -20,7 +20,7 @@ namespace QuizGenerator02.Structure
         }
         public Category Cat { get; set; }
         private Entity() { }
-        private Entity(string id) : base(id) { }
+        private Entity(string id) : base(id, true) { }
         private Entity(JObject jObject) : base(jObject) { }
 
         /// <summary>

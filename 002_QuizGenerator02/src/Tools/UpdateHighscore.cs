@@ -60,7 +60,7 @@ namespace QuizGenerator02.Tools
 
                 if (entry != null)
                 {
-                    RSPrefs.AppPointsSend.Set(entry.Value);
+                    RSPrefs.AppPointsSend.Set((long)entry.Value);
                     RSPrefs.Rank.Set(entry.Rank);
                 }
 

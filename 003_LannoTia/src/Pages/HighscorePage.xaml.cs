@@ -153,7 +153,7 @@ namespace LannoTia.Pages
 
             Xamarin.Forms.Internals.EnumerableExtensions.ForEach(scoreboard.Entries.OrderBy(e2 => e2.Rank), entry => 
             {
-                list.Add(new HighscoreEntry(entry.Rank, entry.Value, entry.Player.Name, entry.Player.PlayerApiReference == RSPrefs.PlayerApiReference.Get()));
+                list.Add(new HighscoreEntry(entry.Rank, (long)entry.Value, entry.Player.Name, entry.Player.PlayerApiReference == RSPrefs.PlayerApiReference.Get()));
             });
 
             int i = 0;

@@ -1,6 +1,3 @@
-using QuizGenerator02.SolmeLia;
-using QuizGenerator2Data;
-using EVRERENData;
 using LannoTia.Tools;
 using LannoTia.Views;
 using System;

@@ -19,7 +19,7 @@ namespace LannoTia.Tools
         /// Dips to 75% opacity in 100 ms, then returns to full opacity over 400 ms. Control goes
         /// back to the caller at the first await, so a tap handler is not held up.
         /// </summary>
-        public static async void ClickAnimation(View v)
+        public static async void ClickAnimation(VisualElement v)
         {
             try
             {

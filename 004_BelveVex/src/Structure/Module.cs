@@ -9,7 +9,8 @@ using Newtonsoft.Json;
 using QuizData;
 
 using BelveVex.Tools;
-using BelveVex.Tools.RSAPropertie;
+using RSAString = BelveVex.Tools.EVRERENPropertie.EVRERENString;
+using RSAInt = BelveVex.Tools.EVRERENPropertie.EVRERENInt;
 
 namespace BelveVex.Structure {
     public class Module {

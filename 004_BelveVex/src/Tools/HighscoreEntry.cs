@@ -23,6 +23,7 @@ namespace BelveVex.Tools
 
         public string Color { get; set; }
         static long displayWidth;
+        public long DisplayWidth { get { displayWidth = displayWidth == 0 ? (long)(Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Width / Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density) : displayWidth; return displayWidth; } }
 
         /// <summary>
         /// The top three ranks get fixed colors first. Next the player's own row gets its
