@@ -36,6 +36,9 @@ namespace QuizGenerator02
 
             // set main page with navigation
             MainPage = new NavigationPage(sp);
+
+            // until the terms are accepted the register page comes first
+            if (!RSPrefs.AcceptAgbs.Get()) MainPage.Navigation.PushAsync(new QuizGenerator02.Pages.RegisterPage());
         }
 
         /// <summary>

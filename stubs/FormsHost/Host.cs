@@ -3,7 +3,8 @@
  * shows the current page as text instead of drawing it. Every text, button, switch, entry, list
  * row, picture and web view that is visible is printed; the ones a user can touch get a number.
  * Typed lines are the user's input: a number taps, "type N text" types into entry N, "back",
- * "sleep", "resume", "quit". Alerts, action sheets and notifications are shown the same way.
+ * "sleep", "resume", "quit". Alerts and action sheets are shown alone until answered;
+ * notifications are listed above the page.
  */
 using System;
 using System.Collections;
@@ -39,6 +40,7 @@ namespace FormsHost
 
         static readonly object subscriber = new object();
         static readonly List<Dialog> dialogs = new List<Dialog>();
+        static readonly List<(string text, Action tap)> notifications = new List<(string, Action)>();
         static readonly ConditionalWeakTable<object, object> seen = new ConditionalWeakTable<object, object>();
         static readonly Dictionary<object, int> shownRows = new Dictionary<object, int>();
         static readonly Dictionary<object, Dictionary<object, object>> rowViews = new Dictionary<object, Dictionary<object, object>>();
@@ -93,13 +95,7 @@ namespace FormsHost
         /// <summary>
         /// Shows a notification; a tap on it runs onTap.
         /// </summary>
-        public static void Notify(string title, string message, Action onTap) => Loop.Enqueue(() =>
-        {
-            var d = new Dialog { Title = "notification: " + title, Message = message };
-            d.Buttons.Add(("open", onTap));
-            d.Buttons.Add(("dismiss", () => { }));
-            dialogs.Add(d);
-        });
+        public static void Notify(string title, string message, Action onTap) => Loop.Enqueue(() => notifications.Add((title + ": " + message, onTap)));
 
         /// <summary>
         /// The console: reads the user's lines and prints the screen whenever it has changed and
@@ -235,6 +231,8 @@ namespace FormsHost
             var sb = new StringBuilder();
             Page page = CurrentPage;
             sb.AppendLine("==== " + (page?.Title ?? "") + " ====");
+            foreach (var n in notifications.ToList())
+                Add(sb, "(notification) " + n.text, () => { notifications.Remove(n); n.tap(); });
             if (dialogs.Count > 0)
             {
                 var d = dialogs[0];
@@ -366,7 +364,7 @@ namespace FormsHost
                     lines.Add(button.IsEnabled ? Add(caption == "" ? "(button)" : caption, () => Tap(button)) : "(" + caption + ", disabled)");
                     return;
                 case Label label:
-                    lines.Add(Show(label.FormattedText?.ToString() ?? label.Text));
+                    lines.Add(Shorten(Show(label.FormattedText?.ToString() ?? label.Text), 300));
                     return;
                 case ListView list:
                     Rows(list, lines);

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace QuizApp.Tests
+{
+    /// <summary>
+    /// The app started as the README's start command starts it, used through its text screen.
+    /// </summary>
+    public sealed class AppProcess : IDisposable
+    {
+        readonly Process process;
+        readonly StringBuilder output = new StringBuilder();
+        int sent;
+
+        public string Home { get; }
+
+        public AppProcess(Dictionary<string, string> prefs = null, string home = null)
+        {
+            Home = home ?? Directory.CreateTempSubdirectory("quizapp").FullName;
+            if (prefs != null)
+                SetPrefs(Home, prefs);
+            var start = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(AppContext.BaseDirectory, "com.example.treequiz.dll") + "\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            start.Environment["XDG_DATA_HOME"] = Home;
+            foreach (var kv in Servers.Settings)
+                start.Environment[kv.Key] = kv.Value;
+            process = Process.Start(start);
+            process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+        }
+
+        public static string PrefsFile(string home) => Path.Combine(home, "com.example.treequiz", "preferences.xml");
+
+        public static void SetPrefs(string home, Dictionary<string, string> prefs)
+        {
+            var file = PrefsFile(home);
+            var values = File.Exists(file) ? XElement.Load(file).Elements().ToDictionary(e => (string)e.Attribute("key"), e => e.Value) : new Dictionary<string, string>();
+            foreach (var kv in prefs)
+                values[kv.Key] = kv.Value;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            new XElement("preferences", values.Select(kv => new XElement("pref", new XAttribute("key", kv.Key), kv.Value))).Save(file);
+        }
+
+        public string Pref(string key) => XElement.Load(PrefsFile(Home)).Elements().FirstOrDefault(e => (string)e.Attribute("key") == key)?.Value;
+
+        public string Output { get { lock (output) return output.ToString(); } }
+
+        /// <summary>
+        /// The output since the last line sent.
+        /// </summary>
+        public string Recent => Output.Substring(Math.Min(sent, Output.Length));
+
+        /// <summary>
+        /// The last screen printed.
+        /// </summary>
+        public string Screen
+        {
+            get
+            {
+                var frames = Regex.Matches(Output, @"==== .*? ====\n.*?\n----", RegexOptions.Singleline);
+                return frames.Count == 0 ? "" : frames[frames.Count - 1].Value;
+            }
+        }
+
+        /// <summary>
+        /// Waits until the last screen holds the text, and returns it.
+        /// </summary>
+        public string WaitFor(string text, int seconds = 40)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (Screen.Contains(text))
+                    return Screen;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("no screen with '" + text + "':\n" + Output);
+        }
+
+        /// <summary>
+        /// Waits until the output since the last input holds the text.
+        /// </summary>
+        public void WaitForOutput(string text, int seconds = 40)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (Recent.Contains(text))
+                    return;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("no output '" + text + "':\n" + Output);
+        }
+
+        public void Send(string line)
+        {
+            sent = Output.Length;
+            process.StandardInput.WriteLine(line);
+        }
+
+        /// <summary>
+        /// The number of the first item on the screen whose text holds the given text.
+        /// </summary>
+        public int Number(string text, int seconds = 40)
+        {
+            var m = Regex.Match(WaitFor(text, seconds), @"^\[(\d+)\] [^\n]*" + Regex.Escape(text), RegexOptions.Multiline);
+            if (!m.Success)
+                throw new InvalidOperationException("'" + text + "' is no item:\n" + Screen);
+            return int.Parse(m.Groups[1].Value);
+        }
+
+        public void Tap(string text, int seconds = 40) => Send(Number(text, seconds).ToString());
+
+        public void Type(string item, string value) => Send("type " + Number(item) + " " + value);
+
+        public void Dispose()
+        {
+            try { process.Kill(true); } catch (Exception) { }
+            process.Dispose();
+        }
+    }
+}
