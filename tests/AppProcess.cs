@@ -21,7 +21,7 @@ namespace QuizApp.Tests
 
         public string Home { get; }
 
-        public AppProcess(Dictionary<string, string> prefs = null, string home = null)
+        public AppProcess(Dictionary<string, string> prefs = null, string home = null, Servers servers = null)
         {
             Home = home ?? Directory.CreateTempSubdirectory("quizapp").FullName;
             if (prefs != null)
@@ -31,7 +31,7 @@ namespace QuizApp.Tests
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
             };
             start.Environment["XDG_DATA_HOME"] = Home;
-            foreach (var kv in Servers.Settings)
+            foreach (var kv in (servers ?? Servers.Shared).Settings)
                 start.Environment[kv.Key] = kv.Value;
             process = Process.Start(start);
             process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };

@@ -17,7 +17,7 @@ namespace ZennoTec.API
     public class CLSApiContext
     {
         private String ApiKey { get; }
-        private readonly String BaseUrl = "https://zennotec.com/api/";
+        private readonly String BaseUrl = Environment.GetEnvironmentVariable("ZENNOTEC_API_URL") ?? "https://zennotec.com/api/";
 
         public CLSApiContext(String apiKey)
         {

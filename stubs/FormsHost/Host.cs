@@ -429,7 +429,7 @@ namespace FormsHost
         }
 
         /// <summary>
-        /// The rows of a list: ten at first, ten more for each tap on "more", as a user scrolls.
+        /// The rows of a list: eight at first, eight more for each tap on "more", as a user scrolls.
         /// A row that comes into view is reported to the list.
         /// </summary>
         static void Rows(View view, List<string> lines)
@@ -438,7 +438,7 @@ namespace FormsHost
             if (list?.Header is View header)
                 Walk(header, lines);
             if (!shownRows.ContainsKey(view))
-                shownRows[view] = 10;
+                shownRows[view] = 8;
             if (!rowViews.ContainsKey(view))
                 rowViews[view] = new Dictionary<object, object>();
             var source = (list?.ItemsSource ?? (view as CollectionView)?.ItemsSource)?.Cast<object>().ToList() ?? new List<object>();
@@ -475,7 +475,7 @@ namespace FormsHost
                 count++;
             }
             if (rows.Count > count)
-                lines.Add(Add("(" + (rows.Count - count) + " more)", () => shownRows[view] += 10));
+                lines.Add(Add("(" + (rows.Count - count) + " more)", () => shownRows[view] += 8));
             if (list?.Footer is View footer)
                 Walk(footer, lines);
         }

@@ -121,6 +121,9 @@ namespace LannoTia.Pages
                 RSPrefs.UserName.Set(newName, false);
                 UpdateTitle();
                 SetList();
+                MainListView.ItemsSource = list;
+                ShowWaitDialog = false;
+                LoadNextElements();
             }
             catch (Exception e)
             {
@@ -147,7 +150,8 @@ namespace LannoTia.Pages
             if (scoreboard == null)
             {
                 ListAI.IsVisible = false;
-                ShowPopupDialog("", null, false);
+                isLoading = false;
+                await ShowInfoDialog(Translator.Dic.WeAreSorry);
                 return;
             }
 

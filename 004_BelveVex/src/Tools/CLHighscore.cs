@@ -14,8 +14,8 @@ namespace BelveVex.Tools
 {
     public class CLHighscore
     {
-        public const string apiKey = "YOUR_API_KEY";
-        public const string highscoreApiKey = "YOUR_SCOREBOARD_KEY";
+        public static readonly string apiKey = Environment.GetEnvironmentVariable("ZENNOTEC_API_KEY") ?? "YOUR_API_KEY";
+        public static readonly string highscoreApiKey = Environment.GetEnvironmentVariable("ZENNOTEC_SCOREBOARD") ?? "YOUR_SCOREBOARD_KEY";
         static CLSApiContext apiContext;
         //creates a new or returns the old ApiContext
         public static async Task<CLSApiContext> GetApiContext()

@@ -18,7 +18,7 @@ namespace BelveVex.Tools
 {
     public class Highscore
     {                
-        const string URL = "https://api.globalstats.io/";
+        static readonly string URL = Environment.GetEnvironmentVariable("STATISTICS_API_URL") ?? "https://api.globalstats.io/";
 
         string clientId;
         string clientSecret;
