@@ -174,6 +174,9 @@ namespace QuizGenerator02.Pages
         private void InitLevel(Level level)
         {
             Title = "L" + level.Nr.ToString() + " " + level.Name;
+            // a highscore rank better than the one before the last level is shown as a new rank
+            if (status == Status.FinishedLevel && RSPrefs.Rank.Get() > 0 && (oldRank == 0 || RSPrefs.Rank.Get() < oldRank))
+                newRank = RSPrefs.Rank.Get();
             level.Reset();
 
             this.level = level;
@@ -285,10 +288,11 @@ namespace QuizGenerator02.Pages
                 MainAnswerView.InputTransparent = false;
                 timeCBV.Init(level.questionTime);
             }
+            // While a question runs the round button shows a cross and skips it.
             Device.BeginInvokeOnMainThread(() =>
                {
 
-                   GameFAB.IsVisible = false;
+                   GameFAB.IsVisible = question != null;
 
                }
             );
@@ -347,6 +351,7 @@ namespace QuizGenerator02.Pages
             if (question == null)
             {
                 status = Status.FinishedLevel;
+                oldRank = RSPrefs.Rank.Get();
 
 
                 // finish level!
@@ -542,7 +547,8 @@ namespace QuizGenerator02.Pages
             if (cancel)
             {
                 // On a cancel the right answer is revealed and further taps are blocked, because
-                // no choice was made.
+                // no choice was made; the revealed answer scores nothing.
+                status = Status.Waiting;
                 await MainAnswerView.ShowRightAnswer();
                 MainAnswerView.InputTransparent = true;
             }

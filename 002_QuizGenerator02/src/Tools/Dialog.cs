@@ -72,6 +72,7 @@ namespace QuizGenerator02.Tools
                 }
                 catch (Exception) { }
                 rsPage.PopupContentVisible = false;
+                taskCompletionSource.TrySetResult(true);
             }
 
             void PreesedNeg()
@@ -79,6 +80,7 @@ namespace QuizGenerator02.Tools
                 PlatformTools.Rate();
                 RSPrefs.Rated.Set(true);
                 rsPage.PopupContentVisible = false;
+                taskCompletionSource.TrySetResult(true);
             }
 
             laterButton.Released += (e, v) => { rsPage.PopupContentVisible = false; taskCompletionSource.TrySetResult(false); };

@@ -49,7 +49,7 @@ namespace QuizGenerator02.Views
 			}
 			set
 			{
-				ImageFrameStack.IsVisible = (BGImage.IsVisible = (ImageFrame.IsVisible = false));
+				ImageFrameStack.IsVisible = (BGImage.IsVisible = (ImageFrame.IsVisible = value));
 				LabelsStackLayout.Margin = (ImageFrame.IsVisible ? new Thickness(73.0, 0.0, 0.0, 0.0) : new Thickness(0.0));
 				BGImageFG.Margin = (ImageFrame.IsVisible ? new Thickness(24.0, 10.0, 24.0, 10.0) : new Thickness(20.0, 10.0, 20.0, 10.0));
 			}

@@ -47,7 +47,8 @@ namespace LannoTia.Pages
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            popupContent.IsVisible = false;
+                            // a popup shown while this one faded out stays
+                            popupContent.IsVisible = popupContentVisible;
                         });
                     });
                     popupContentBg.FadeTo(0, 250, Easing.CubicInOut).ContinueWith((v) =>
@@ -55,7 +56,7 @@ namespace LannoTia.Pages
                         Device.BeginInvokeOnMainThread(() =>
                         {
 
-                            popupContentBg.IsVisible = false;
+                            popupContentBg.IsVisible = popupContentVisible;
                         });
                     });
                 }
