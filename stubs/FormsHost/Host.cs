@@ -62,7 +62,7 @@ namespace FormsHost
 
         public static void Init()
         {
-            Loop = new MainLoop();
+            Loop = new MainLoop { AfterEach = ShowPage };
             Device.PlatformServices = new PlatformServices(Loop);
             Device.Info = new ScreenInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
@@ -168,7 +168,6 @@ namespace FormsHost
                     App.SendResume();
                 else
                     Console.WriteLine("[host] no such input: " + line);
-                Sync();
             });
         }
 
@@ -200,9 +199,9 @@ namespace FormsHost
         }
 
         /// <summary>
-        /// Tells pages that they appear or disappear, lets them reach the screen and sizes them.
+        /// Tells pages that they appear or disappear and lets them reach the screen.
         /// </summary>
-        static void Sync()
+        static void ShowPage()
         {
             Page main = App?.MainPage;
             if (main == null)
@@ -218,6 +217,17 @@ namespace FormsHost
                 old?.SendDisappearing();
                 page.SendAppearing();
             }
+        }
+
+        /// <summary>
+        /// Shows the current page and sizes it to the screen.
+        /// </summary>
+        static void Sync()
+        {
+            ShowPage();
+            Page main = App?.MainPage;
+            if (main == null)
+                return;
             try { main.Layout(new Rectangle(0, 0, Width, Height)); }
             catch (Exception e) { Console.WriteLine("[host] layout: " + e.Message); }
         }

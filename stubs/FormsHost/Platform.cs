@@ -28,6 +28,11 @@ namespace FormsHost
 
         public DateTime LastWork { get; private set; } = DateTime.Now;
 
+        /// <summary>
+        /// Runs after every action, as the platform reacts to what the app did.
+        /// </summary>
+        public Action AfterEach { get; set; }
+
         public MainLoop()
         {
             thread = new Thread(Run) { IsBackground = true, Name = "main" };
@@ -78,7 +83,11 @@ namespace FormsHost
             foreach (var action in queue.GetConsumingEnumerable())
             {
                 Interlocked.Increment(ref busy);
-                try { action(); }
+                try
+                {
+                    action();
+                    AfterEach?.Invoke();
+                }
                 catch (Exception e) { Console.WriteLine("[host] app error: " + e); }
                 finally
                 {

@@ -99,17 +99,15 @@ namespace BelveVex.Tools
             public EVRERENInt(string key, string filename, int defValue = 0, bool isPath = true)
             {
                 Key = key;
-                dicString = new EVRERENString(key, filename, null, isPath);
-                // Writes defValue right away, replacing any stored value for this key.
-                Set(defValue);
+                // defValue is read while the file holds no value for this key.
+                dicString = new EVRERENString(key, filename, defValue.ToString(), isPath);
             }
 
             public int Get()
             {
                 try
                 {
-                    // A missing key gives null, which int.Parse rejects; that and any malformed
-                    // text return 0.
+                    // Text that is not a number returns 0.
                     return int.Parse(dicString.Get());
                 }
                 catch (Exception)

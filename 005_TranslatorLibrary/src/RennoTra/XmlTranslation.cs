@@ -107,12 +107,11 @@ namespace RennoTra
                 return Source.Remove(place, Find.Length).Insert(place, Replace);
             }
 
-            // The incoming path argument is replaced here, so the location is always resolved
-            // against the current working directory.
-            path = Path.GetFullPath(@"..\..\..\..\TranslateLibrary");
+            // Without a path the location is resolved against the current working directory.
+            path = path ?? Path.GetFullPath(@"..\..\..\..\TranslateLibrary");
 
             string resFileName = "translation_" + outLang + ".xml";
-            string fileName = path + @"\TranslationResource\" + resFileName;
+            string fileName = Path.Combine(path, "TranslationResource", resFileName);
             if (File.Exists(fileName))
             {
                 // A file that cannot be read counts as having no earlier entries, and it is then
@@ -181,7 +180,7 @@ namespace RennoTra
 
 
 
-            path = path + @"\TranslatorLibrary.csproj";
+            path = Path.Combine(path, "TranslatorLibrary.csproj");
             string fileCont = File.ReadAllText(path);
             // This test only looks for the file name anywhere in the project text, so an existing
             // reference in any form stops a second insert.
