@@ -120,6 +120,15 @@ namespace QuizApp.Tests
             return int.Parse(m.Groups[1].Value);
         }
 
+        /// <summary>
+        /// The number of the first item below the given text.
+        /// </summary>
+        public int NumberAfter(string text)
+        {
+            string screen = WaitFor(text);
+            return int.Parse(Regex.Match(screen.Substring(screen.IndexOf(text)), @"^\[(\d+)\]", RegexOptions.Multiline).Groups[1].Value);
+        }
+
         public void Tap(string text, int seconds = 40) => Send(Number(text, seconds).ToString());
 
         public void Type(string item, string value) => Send("type " + Number(item) + " " + value);

@@ -4,7 +4,7 @@
  * row, picture and web view that is visible is printed; the ones a user can touch get a number.
  * Typed lines are the user's input: a number taps, "type N text" types into entry N, "back",
  * "sleep", "resume", "quit". Alerts and action sheets are shown alone until answered;
- * notifications are listed above the page.
+ * notifications are listed below the page.
  */
 using System;
 using System.Collections;
@@ -42,6 +42,7 @@ namespace FormsHost
         static readonly List<Dialog> dialogs = new List<Dialog>();
         static readonly List<(string text, Action tap)> notifications = new List<(string, Action)>();
         static readonly ConditionalWeakTable<object, object> seen = new ConditionalWeakTable<object, object>();
+        static readonly HashSet<Element> captioned = new HashSet<Element>();
         static readonly Dictionary<object, int> shownRows = new Dictionary<object, int>();
         static readonly Dictionary<object, Dictionary<object, object>> rowViews = new Dictionary<object, Dictionary<object, object>>();
         static List<Item> items = new List<Item>();
@@ -241,8 +242,6 @@ namespace FormsHost
             var sb = new StringBuilder();
             Page page = CurrentPage;
             sb.AppendLine("==== " + (page?.Title ?? "") + " ====");
-            foreach (var n in notifications.ToList())
-                Add(sb, "(notification) " + n.text, () => { notifications.Remove(n); n.tap(); });
             if (dialogs.Count > 0)
             {
                 var d = dialogs[0];
@@ -259,6 +258,8 @@ namespace FormsHost
                 foreach (var l in lines.Where((l, i) => l != "" && (i == 0 || l != lines[i - 1])))
                     sb.AppendLine(l);
             }
+            foreach (var n in notifications.ToList())
+                Add(sb, "(notification) " + n.text, () => { notifications.Remove(n); n.tap(); });
             sb.Append("----");
             return sb.ToString();
         }
@@ -334,10 +335,12 @@ namespace FormsHost
             if (!Shown(e))
                 return;
             var taps = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() ?? new List<TapGestureRecognizer>();
-            if (taps.Count > 0 && !(e as View).InputTransparent)
+            if (taps.Count > 0 && !(e as View).InputTransparent && captioned.Add(e))
             {
                 var v = (View)e;
-                lines.Add(Add(Caption(new[] { e }.Where(x => !(x is Layout)).Concat((IEnumerable<Element>)(e as Layout)?.LogicalChildren ?? new Element[0])) + " (tap)", () => taps.ForEach(t => t.SendTapped(v))));
+                string caption = Caption(new[] { e });
+                captioned.Remove(e);
+                lines.Add(Add(caption + " (tap)", () => taps.ForEach(t => t.SendTapped(v))));
                 if (!(e is Layout))
                     return;
             }
