@@ -54,6 +54,15 @@ namespace QuizApp.Tests
 
         public string Pref(string key) => XElement.Load(PrefsFile(Home)).Elements().FirstOrDefault(e => (string)e.Attribute("key") == key)?.Value;
 
+        public void WaitForPref(string key, string value, int seconds = 20)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end && Pref(key) != value)
+                Thread.Sleep(100);
+            if (Pref(key) != value)
+                throw new TimeoutException(key + " is " + Pref(key) + ", not " + value);
+        }
+
         public string Output { get { lock (output) return output.ToString(); } }
 
         /// <summary>
@@ -110,11 +119,15 @@ namespace QuizApp.Tests
         }
 
         /// <summary>
-        /// The number of the first item on the screen whose text holds the given text.
+        /// The number of the item on the screen whose text is the given text, else of the first
+        /// whose text holds it.
         /// </summary>
         public int Number(string text, int seconds = 40)
         {
-            var m = Regex.Match(WaitFor(text, seconds), @"^\[(\d+)\] [^\n]*" + Regex.Escape(text), RegexOptions.Multiline);
+            string screen = WaitFor(text, seconds);
+            var m = Regex.Match(screen, @"^\[(\d+)\] " + Regex.Escape(text) + "$", RegexOptions.Multiline);
+            if (!m.Success)
+                m = Regex.Match(screen, @"^\[(\d+)\] [^\n]*" + Regex.Escape(text), RegexOptions.Multiline);
             if (!m.Success)
                 throw new InvalidOperationException("'" + text + "' is no item:\n" + Screen);
             return int.Parse(m.Groups[1].Value);

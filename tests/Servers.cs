@@ -41,6 +41,7 @@ namespace QuizApp.Tests
                 ["ZENNOTEC_API_KEY"] = ApiKey,
                 ["ZENNOTEC_SCOREBOARD"] = Scoreboard,
                 ["STATISTICS_API_URL"] = Url + "globalstats/",
+                ["GIPHY_API_URL"] = Url + "giphy/v1/gifs/search",
             };
         }
 

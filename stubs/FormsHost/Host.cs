@@ -253,6 +253,7 @@ namespace FormsHost
             }
             else if (page != null)
             {
+                Load(page);
                 var lines = new List<string>();
                 Walk(page, lines);
                 foreach (var l in lines.Where((l, i) => l != "" && (i == 0 || l != lines[i - 1])))
@@ -416,14 +417,16 @@ namespace FormsHost
         }
 
         /// <summary>
-        /// A web view loads its source as a phone's would: it asks the page first (Navigating,
-        /// which may cancel) and then reports the load (Navigated).
+        /// Every web view of the page loads its source, shown or not, as a phone's would: it asks
+        /// the page first (Navigating, which may cancel) and then reports the load (Navigated).
         /// </summary>
-        static string Browse(WebView web)
+        static void Load(Element e)
         {
-            if (web.Source is HtmlWebViewSource html)
-                return Show(Regex.Replace(Regex.Replace(html.Html ?? "", "<br>", "\n"), "<[^>]+>", "").Replace("&nbsp;", " "));
-            string url = (web.Source as UrlWebViewSource)?.Url;
+            foreach (var child in ((IElementController)e).LogicalChildren.ToList())
+                Load(child);
+            if (!(e is WebView web) || !(web.Source is UrlWebViewSource))
+                return;
+            string url = ((UrlWebViewSource)web.Source).Url;
             seen.TryGetValue(web, out var loaded);
             if (url != null && url != (string)loaded)
             {
@@ -432,13 +435,18 @@ namespace FormsHost
                 if (args.Cancel)
                 {
                     web.Source = loaded == null ? null : new UrlWebViewSource { Url = (string)loaded };
-                    return (string)loaded ?? "";
+                    return;
                 }
                 seen.AddOrUpdate(web, url);
                 web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url, WebNavigationResult.Success));
-                url = (web.Source as UrlWebViewSource)?.Url;
             }
-            return url ?? "";
+        }
+
+        static string Browse(WebView web)
+        {
+            if (web.Source is HtmlWebViewSource html)
+                return Show(Regex.Replace(Regex.Replace(html.Html ?? "", "<br>", "\n"), "<[^>]+>", "").Replace("&nbsp;", " "));
+            return (web.Source as UrlWebViewSource)?.Url ?? "";
         }
 
         /// <summary>

@@ -69,6 +69,7 @@ namespace Servers
             {
                 ["zennotec"] = new ZennoTec(Option("zennotec-key", "00000000-0000-0000-0000-000000000001"), Option("scoreboard", "00000000-0000-0000-0000-0000000000b1")).Handle,
                 ["globalstats"] = new Statistics(Option("client-id", "quiz-client"), Option("client-secret", "quiz-secret")).Handle,
+                ["giphy"] = new Giphy().Handle,
             };
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -287,6 +287,8 @@ namespace QuizGenerator02.Pages
                         // The ordered list is built and then thrown away, so AllCategories itself
                         // keeps its order.
                         Category.AllCategories.OrderBy(o => o.Name).ToList();
+                        // the loaded categories, which a preview load has put in a new collection
+                        carousel.ItemsSource = Category.AllCategories;
 
                         CategoriesActivityIndicator.IsRunning = CategoriesActivityIndicator.IsVisible = CategoriesActivityIndicator.IsEnabled = false;
 

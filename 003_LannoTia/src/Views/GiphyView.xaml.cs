@@ -311,7 +311,7 @@ namespace LannoTia.Views
 
       RSPrefs.SetValue(key, k + 1);
       var res = await HttpTool.getStringFromUrl(
-          "http://api.giphy.com/v1/gifs/search?q=" + HttpUtility.UrlEncode(searchWord) +
+          (Environment.GetEnvironmentVariable("GIPHY_API_URL") ?? "http://api.giphy.com/v1/gifs/search") + "?q=" + HttpUtility.UrlEncode(searchWord) +
           "&api_key=YOUR_GIPHY_API_KEY&limit=1&lang=" + RSPrefs.CurrentLanguage.Get() + "&offset=" + k.ToString() + "&rating=g");
 
       if (res == null)
