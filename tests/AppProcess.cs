@@ -21,7 +21,9 @@ namespace QuizApp.Tests
 
         public string Home { get; }
 
-        public AppProcess(Dictionary<string, string> prefs = null, string home = null, Servers servers = null)
+        public string Files => Path.Combine(Home, "com.example.treequiz", "files");
+
+        public AppProcess(Dictionary<string, string> prefs = null, string home = null, Servers servers = null, string platform = null)
         {
             Home = home ?? Directory.CreateTempSubdirectory("quizapp").FullName;
             if (prefs != null)
@@ -33,6 +35,8 @@ namespace QuizApp.Tests
             start.Environment["XDG_DATA_HOME"] = Home;
             foreach (var kv in (servers ?? Servers.Shared).Settings)
                 start.Environment[kv.Key] = kv.Value;
+            if (platform != null)
+                start.Environment["QUIZ_PLATFORM"] = platform;
             process = Process.Start(start);
             process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };

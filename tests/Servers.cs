@@ -42,6 +42,10 @@ namespace QuizApp.Tests
                 ["ZENNOTEC_SCOREBOARD"] = Scoreboard,
                 ["STATISTICS_API_URL"] = Url + "globalstats/",
                 ["GIPHY_API_URL"] = Url + "giphy/v1/gifs/search",
+                ["WIKIDATA_URL"] = Url + "wikidata",
+                ["WIKIPEDIA_URL"] = Url + "wikipedia/{0}",
+                ["COMMONS_URL"] = Url + "commons",
+                ["TRANSLATE_API_URL"] = Url + "translate",
             };
         }
 

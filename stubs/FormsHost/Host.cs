@@ -2,9 +2,9 @@
  * Stand-in for the phone's part of a Xamarin.Forms app: it starts the app on the main thread and
  * shows the current page as text instead of drawing it. Every text, button, switch, entry, list
  * row, picture and web view that is visible is printed; the ones a user can touch get a number.
- * Typed lines are the user's input: a number taps, "type N text" types into entry N, "back",
- * "sleep", "resume", "quit". Alerts and action sheets are shown alone until answered;
- * notifications are listed below the page.
+ * Typed lines are the user's input: a number taps, "type N text" types into entry N (\n starts
+ * a new line), "back", "sleep", "resume", "quit". Alerts and action sheets are shown alone until
+ * answered; notifications are listed below the page.
  */
 using System;
 using System.Collections;
@@ -155,7 +155,7 @@ namespace FormsHost
                         tap();
                 }
                 else if (t.Success && Number(t.Groups[1].Value)?.Type is Action<string> type)
-                    type(t.Groups[2].Value);
+                    type(t.Groups[2].Value.Replace("\\n", "\n"));
                 else if (line == "back")
                 {
                     if (dialogs.Count > 0)
@@ -366,7 +366,7 @@ namespace FormsHost
                     lines.Add(Add("___" + Show(text) + "___" + (string.IsNullOrEmpty(hint) ? "" : " (" + hint + ")"), null, typed =>
                     {
                         if (input is Entry en) { en.Text = typed; ((IEntryController)en).SendCompleted(); }
-                        else if (input is Editor ed) { ed.Text = typed; ((IEditorController)ed).SendCompleted(); }
+                        else if (input is Editor ed) { ed.Text = Native(typed); ((IEditorController)ed).SendCompleted(); }
                         else if (input is SearchBar sb) { sb.Text = typed; sb.OnSearchButtonPressed(); }
                     }));
                     return;
@@ -419,11 +419,14 @@ namespace FormsHost
         /// <summary>
         /// Every web view of the page loads its source, shown or not, as a phone's would: it asks
         /// the page first (Navigating, which may cancel) and then reports the load (Navigated).
+        /// The native text boxes give back their text as the platform keeps it.
         /// </summary>
         static void Load(Element e)
         {
             foreach (var child in ((IElementController)e).LogicalChildren.ToList())
                 Load(child);
+            if (e is Editor editor && editor.Text != Native(editor.Text))
+                editor.Text = Native(editor.Text);
             if (!(e is WebView web) || !(web.Source is UrlWebViewSource))
                 return;
             string url = ((UrlWebViewSource)web.Source).Url;
@@ -441,6 +444,11 @@ namespace FormsHost
                 web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url, WebNavigationResult.Success));
             }
         }
+
+        /// <summary>
+        /// A UWP text box keeps its line breaks as \r.
+        /// </summary>
+        static string Native(string text) => Device.RuntimePlatform == Device.UWP ? text?.Replace("\r\n", "\r").Replace('\n', '\r') : text;
 
         static string Browse(WebView web)
         {

@@ -106,7 +106,10 @@ namespace FormsHost
 
         public bool IsInvokeRequired => !loop.IsMainThread;
 
-        public string RuntimePlatform => Device.Android;
+        /// <summary>
+        /// Android, or the platform the setting QUIZ_PLATFORM names (UWP for the generators).
+        /// </summary>
+        public string RuntimePlatform { get; } = Environment.GetEnvironmentVariable("QUIZ_PLATFORM") ?? Device.Android;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 

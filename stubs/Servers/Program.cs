@@ -1,7 +1,7 @@
 /*
  * Stand-in for the web services the app calls, in one small program on 127.0.0.1: the ZennoTec
  * highscore API, the OAuth statistics service, Wikidata, Wikipedia and Commons, Giphy search and a
- * translation service. Each service works on its own state or on the files in data/; the first
+ * translation service that cannot translate and gives the text back. Each service works on its own state or on the files in data/; the first
  * part of the path picks the service, e.g. http://127.0.0.1:5080/zennotec/api/key.
  * Options: --port N (0 picks a free one), --zennotec-key KEY, --scoreboard REFERENCE,
  * --client-id ID, --client-secret SECRET.
@@ -49,6 +49,8 @@ namespace Servers
     {
         public static Dictionary<string, string> Options = new Dictionary<string, string>();
 
+        public static string Url { get; private set; }
+
         public static string DataFolder => Path.Combine(AppContext.BaseDirectory, "data");
 
         public static string Option(string name, string def) => Options.TryGetValue(name, out var v) ? v : def;
@@ -65,16 +67,22 @@ namespace Servers
                 port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
             }
+            Url = "http://127.0.0.1:" + port + "/";
+            var wiki = new Wiki();
             var services = new Dictionary<string, Func<Request, Reply>>
             {
                 ["zennotec"] = new ZennoTec(Option("zennotec-key", "00000000-0000-0000-0000-000000000001"), Option("scoreboard", "00000000-0000-0000-0000-0000000000b1")).Handle,
                 ["globalstats"] = new Statistics(Option("client-id", "quiz-client"), Option("client-secret", "quiz-secret")).Handle,
                 ["giphy"] = new Giphy().Handle,
+                ["wikidata"] = wiki.Wikidata,
+                ["wikipedia"] = wiki.Wikipedia,
+                ["commons"] = wiki.Commons,
+                ["translate"] = wiki.Translate,
             };
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add(Url);
             listener.Start();
-            Console.WriteLine("listening on http://127.0.0.1:" + port + "/");
+            Console.WriteLine("listening on " + Url);
             while (true)
             {
                 var context = listener.GetContext();

@@ -58,7 +58,7 @@ namespace Xamarin.Essentials
 
     public static class DeviceInfo
     {
-        public static DevicePlatform Platform => DevicePlatform.Android;
+        public static DevicePlatform Platform => Environment.GetEnvironmentVariable("QUIZ_PLATFORM") == "UWP" ? DevicePlatform.UWP : DevicePlatform.Android;
     }
 
     public enum BrowserLaunchMode { SystemPreferred, External }

@@ -118,7 +118,7 @@ namespace QuizGenerator02.Structure
 
                     string wikiLink = WIKILINKS[wikiLang];
                     string wikiLinkEnd = wikiLink.Substring(wikiLink.LastIndexOf("/") + 1);
-                    string url = "https://" + wikiLang.ShortString + ".wikipedia.org/w/api.php?action=query&titles=" + wikiLinkEnd + "&prop=pageimages&format=json&pithumbsize=300";
+                    string url = string.Format(Environment.GetEnvironmentVariable("WIKIPEDIA_URL") ?? "https://{0}.wikipedia.org", wikiLang.ShortString) + "/w/api.php?action=query&titles=" + wikiLinkEnd + "&prop=pageimages&format=json&pithumbsize=300";
 
                     using WebClient web = new WebClient();
                     string s = web.DownloadString(url);
@@ -643,7 +643,7 @@ namespace QuizGenerator02.Structure
                 }
                 else
                 {
-                    PlatformTools.SaveImageFromUrl("https://commons.wikimedia.org/w/thumb.php?width=300&f=" + image, "img" + Id + ".jpg", BlurImage);
+                    PlatformTools.SaveImageFromUrl((Environment.GetEnvironmentVariable("COMMONS_URL") ?? "https://commons.wikimedia.org") + "/w/thumb.php?width=300&f=" + image, "img" + Id + ".jpg", BlurImage);
                 }
 
                 Log.Trace("imageUrl: " + image);

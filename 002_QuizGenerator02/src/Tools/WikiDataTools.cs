@@ -11,6 +11,8 @@ namespace QuizGenerator02.Tools
     /// </summary>
     class WikiDataTools
     {
+        static readonly string URL = Environment.GetEnvironmentVariable("WIKIDATA_URL") ?? "https://www.wikidata.org";
+
         /// <summary>
         /// Url for Json.
         /// </summary>
@@ -18,7 +20,7 @@ namespace QuizGenerator02.Tools
         /// <param name="id">Identifier.</param>
         public static string JsonById(string id)
         {
-            return $"https://www.wikidata.org/wiki/Special:EntityData/{id}.json";
+            return $"{URL}/wiki/Special:EntityData/{id}.json";
         }
 
         /// <summary>
@@ -48,7 +50,7 @@ namespace QuizGenerator02.Tools
 
             // The title is escaped so spaces and symbols survive in the query; a null name is sent
             // as an empty title.
-            string request = $"https://www.wikidata.org/w/api.php?action=wbgetentities&format=json&sites={lang}wiki&titles={Uri.EscapeDataString(name ?? "")}";
+            string request = $"{URL}/w/api.php?action=wbgetentities&format=json&sites={lang}wiki&titles={Uri.EscapeDataString(name ?? "")}";
             string jsonResult = await HttpTool.getStringFromUrl(request);
             Log.Trace($"request:{request}; result: {jsonResult}");
             var rawJson = JObject.Parse(jsonResult);
