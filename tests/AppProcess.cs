@@ -44,6 +44,17 @@ namespace QuizApp.Tests
             process.BeginErrorReadLine();
         }
 
+        /// <summary>
+        /// Preferences with the terms accepted and the given keys ("Key" for True, "Key=value").
+        /// </summary>
+        public static Dictionary<string, string> Prefs(params string[] keys)
+        {
+            var prefs = new Dictionary<string, string> { ["AcceptAgbs"] = "True" };
+            foreach (var key in keys)
+                prefs[key.Split('=')[0]] = key.Contains('=') ? key.Split('=')[1] : "True";
+            return prefs;
+        }
+
         public static string PrefsFile(string home) => Path.Combine(home, "com.example.treequiz", "preferences.xml");
 
         public static void SetPrefs(string home, Dictionary<string, string> prefs)

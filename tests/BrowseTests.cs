@@ -5,18 +5,10 @@ namespace QuizApp.Tests
 {
     public class BrowseTests
     {
-        static Dictionary<string, string> Prefs(params string[] keys)
-        {
-            var prefs = new Dictionary<string, string> { ["AcceptAgbs"] = "True" };
-            foreach (var key in keys)
-                prefs[key.Split('=')[0]] = key.Contains('=') ? key.Split('=')[1] : "True";
-            return prefs;
-        }
-
         [Fact]
         public void A11_CategoriesFromTheCarouselAndTheDetailPage()
         {
-            using var app = new AppProcess(Prefs("Preview"));
+            using var app = new AppProcess(AppProcess.Prefs("Preview"));
             app.WaitFor("Ranks / 6 Elements");
             app.Type("(carousel 1 of 3", "2");
             app.Tap("Capitals / 11 Elements");
@@ -46,7 +38,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A12_PreviewStagesAndItsButtons()
         {
-            using var app = new AppProcess(Prefs("Preview"));
+            using var app = new AppProcess(AppProcess.Prefs("Preview"));
             app.WaitFor("3 Levels! | 12 Questions!");
             foreach (var stage in new[] { "Online highscore!", "3 Categories!", "3 Levels! | 12 Questions!", "(picture #" })
             {
@@ -69,7 +61,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A13_RankPageWithAwardsOldRanksAndWiki()
         {
-            using var app = new AppProcess(Prefs("Debug"));
+            using var app = new AppProcess(AppProcess.Prefs("Debug"));
             app.Tap("<television>");
             Assert.Contains("Your rank", app.WaitFor("==== Tree-Rook ===="));
             app.Tap("<f091>");
@@ -87,7 +79,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A16_GiphyViewsShowTheGifOfTheirTerm()
         {
-            using var app = new AppProcess(Prefs("Giphy", "LevelUnlock=2"));
+            using var app = new AppProcess(AppProcess.Prefs("Giphy", "LevelUnlock=2"));
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 2");
             app.Tap("Capitals / Special");

@@ -8,8 +8,6 @@ namespace QuizApp.Tests
 {
     public class GameTests
     {
-        static readonly Dictionary<string, string> Accepted = new Dictionary<string, string> { ["AcceptAgbs"] = "True" };
-
         /// <summary>
         /// How the screen shows the picture of an entity.
         /// </summary>
@@ -34,7 +32,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A4_ALevelPlayedToItsResultUnlocksTheNext()
         {
-            using var app = new AppProcess(Accepted);
+            using var app = new AppProcess(AppProcess.Prefs());
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 1");
             app.Tap("Berlin / capital of Germany");
@@ -75,7 +73,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A4_TimeoutIsTooSlowAndLeavingIsWrong()
         {
-            using var app = new AppProcess(Accepted);
+            using var app = new AppProcess(AppProcess.Prefs());
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 1");
             app.WaitFor("1/4 Questions");
@@ -89,7 +87,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A3_LevelChoiceAndTheRatePopupAfterLevel2()
         {
-            using var app = new AppProcess(new Dictionary<string, string> { ["AcceptAgbs"] = "True", ["LevelUnlock"] = "2", ["RecordL1"] = "3" });
+            using var app = new AppProcess(AppProcess.Prefs("LevelUnlock=2", "RecordL1=3"));
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 2");
             var levels = app.WaitFor("Locked Level");
@@ -117,7 +115,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A5_AdsAndAnUnpaidAdFreeOffer()
         {
-            using var app = new AppProcess(Accepted);
+            using var app = new AppProcess(AppProcess.Prefs());
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 1");
             app.WaitForOutput("[ads] banner YOUR_ADMOB_ANDROID_BANNER_ID: shows nothing");

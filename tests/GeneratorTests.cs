@@ -13,8 +13,6 @@ namespace QuizApp.Tests
     [Collection("in-process")]
     public class GeneratorTests
     {
-        static readonly Dictionary<string, string> Debug = new Dictionary<string, string> { ["AcceptAgbs"] = "True", ["Debug"] = "True" };
-
         public GeneratorTests()
         {
             InProcessApp.Ensure();
@@ -35,7 +33,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A14_LevelGeneratorAsksAndWritesLevelsThatLoadBack()
         {
-            using var app = new AppProcess(Debug, platform: "UWP");
+            using var app = new AppProcess(AppProcess.Prefs("Debug"), platform: "UWP");
             app.Tap("<gamepad>");
             app.WaitFor("country (P17) Capitals");
             app.Tap("IsQuestion");
@@ -68,7 +66,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A15_CategoryGeneratorSearchesGeneratesAndDeletes()
         {
-            using var app = new AppProcess(Debug, platform: "UWP");
+            using var app = new AppProcess(AppProcess.Prefs("Debug"), platform: "UWP");
             app.Tap("<rocket>");
             app.Tap("> Generate Category >");
             app.WaitFor("CategoryName eintragen!");

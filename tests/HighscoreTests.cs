@@ -29,7 +29,7 @@ namespace QuizApp.Tests
             using var servers = new Servers();
             for (int i = 1; i <= 11; i++)
                 AddPlayer(servers, "Seed" + i, 100 + i);
-            using var app = new AppProcess(new Dictionary<string, string> { ["AcceptAgbs"] = "True", ["AppPoints"] = "50" }, servers: servers);
+            using var app = new AppProcess(AppProcess.Prefs("AppPoints=50"), servers: servers);
 
             app.Tap("Points: 50 Rank: 12");
             var board = app.WaitFor("==== Highscore Player12 ====");
@@ -53,7 +53,7 @@ namespace QuizApp.Tests
         {
             var servers = new Servers();
             servers.Dispose();
-            using var app = new AppProcess(new Dictionary<string, string> { ["AcceptAgbs"] = "True" }, servers: servers);
+            using var app = new AppProcess(AppProcess.Prefs(), servers: servers);
             app.Tap("Points: 0 Rank: -");
             app.WaitFor("We are sorry!");
         }

@@ -5,12 +5,10 @@ namespace QuizApp.Tests
 {
     public class PagesTests
     {
-        static readonly Dictionary<string, string> Accepted = new Dictionary<string, string> { ["AcceptAgbs"] = "True" };
-
         [Fact]
         public void A7_OtherAppsListThePublishedModules()
         {
-            using var app = new AppProcess(Accepted);
+            using var app = new AppProcess(AppProcess.Prefs());
             app.Tap("other Apps");
             var apps = app.WaitFor("Painters Quiz");
             Assert.Contains("Capitals Quiz", apps);
@@ -22,7 +20,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A8_InfoSendsMailRatesAndShowsVersionAndTerms()
         {
-            using var app = new AppProcess(Accepted);
+            using var app = new AppProcess(AppProcess.Prefs());
             app.Tap("<info>");
             var info = app.WaitFor("==== Infos ====");
             Assert.Contains("1.0.0 (1) com.example.treequiz", info);
@@ -39,7 +37,7 @@ namespace QuizApp.Tests
         public void A9_SettingsAreKeptAndDebugUnlocks()
         {
             var home = System.IO.Directory.CreateTempSubdirectory("quizapp").FullName;
-            using (var app = new AppProcess(Accepted, home))
+            using (var app = new AppProcess(AppProcess.Prefs(), home))
             {
                 app.Tap("<cog>");
                 var settings = app.WaitFor("==== Settings ====");
@@ -71,7 +69,7 @@ namespace QuizApp.Tests
         [Fact]
         public void A10_TheArticleOfTheDayOpensItsPage()
         {
-            using var app = new AppProcess(Accepted);
+            using var app = new AppProcess(AppProcess.Prefs());
             app.Tap("(notification) Leonardo da Vinci Article of the Day.: Italian Renaissance polymath", 40);
             var page = app.WaitFor("==== Leonardo da Vinci ====");
             Assert.Contains("Italian Renaissance polymath", page);

@@ -5,12 +5,10 @@ namespace QuizApp.Tests
 {
     public class StartTests
     {
-        static readonly Dictionary<string, string> Accepted = new Dictionary<string, string> { ["AcceptAgbs"] = "True" };
-
         [Fact]
         public void A1_StartShowsTheStartPageWithTheDataLoaded()
         {
-            using var app = new AppProcess(Accepted);
+            using var app = new AppProcess(AppProcess.Prefs());
             var screen = app.WaitFor("Points: 0 Rank: -");
             Assert.Contains("==== Tree Quiz ====", screen);
             Assert.Contains("Start Game / <gamepad> / Start Level 1", screen);

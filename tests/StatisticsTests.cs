@@ -39,8 +39,8 @@ namespace QuizApp.Tests
         [Fact]
         public void L3_ModulesFromConfigTextAndFromTheConfigFile()
         {
-            string text = "<?xml version=\"1.0\"?><root><ID>com.example.x</ID><ShortAppName>X</ShortAppName><NAME_de>Iks</NAME_de><VersionDroid>7</VersionDroid></root>";
-            var fromText = new Module(text.Replace(".", "/"), false, "#ff0000", "QuizData.ModX.Config.Icon.png");
+            string text = "<?xml version=\"1.0\"?><root><ID>com.example.x</ID><BundleId>com.example.x</BundleId><ShortAppName>X</ShortAppName><NAME_de>Iks</NAME_de><VersionDroid>7</VersionDroid></root>";
+            var fromText = new Module(text, false, "#ff0000", "QuizData.ModX.Config.Icon.png");
             Assert.Equal("X", fromText.ShortAppName.Get());
             Assert.Equal("Iks", fromText.Name);
             Assert.Equal(7, fromText.VersionDroid.Get());

@@ -43,11 +43,12 @@ namespace QuizGenerator02.Pages
                 QuizStructure.Level level = QuizStructure.Level.AllLevels[nr - 1];
                 gp = new GamePage(level);
                 if (level.IsUnlocked || RSPrefs.Debug)
+                {
                     await Application.Current.MainPage.Navigation.PushAsync(gp);
+                    gp.Start();
+                }
                 else
                     await DisplayAlert(Translator.Dic.LevelIsLocked, Translator.Dic.PleaseFinish + " " + Translator.Dic.Level + " " + (level.Nr - 1) + "!", Translator.Dic.OK);
-
-                gp.Start();
             }
             catch (Exception ex)
             {
