@@ -192,8 +192,8 @@ namespace QuizGenerator02.Pages
 
             NextQuestion();
 
-            // Hidden after NextQuestion has been started, so the button stays hidden until an
-            // answer is given.
+            // Hidden after NextQuestion has been started; NextQuestion shows it again, with the
+            // cross that skips, once the question runs.
             GameFAB.IsVisible = false;
 
             CrossMTAdmob.Current.LoadInterstitial(Config.AdInterstitialKey);
