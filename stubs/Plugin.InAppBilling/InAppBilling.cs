@@ -32,7 +32,7 @@ namespace Plugin.InAppBilling
 {
     public static class CrossInAppBilling
     {
-        public static IInAppBilling Current { get; set; } = new UnpaidBilling();
+        public static IInAppBilling Current { get; } = new UnpaidBilling();
     }
 
     class UnpaidBilling : IInAppBilling
