@@ -1,3 +1,4 @@
+using System.Linq;
 using LannoTia;
 using LannoTia.Tools;
 using TranslatorLibrary;
@@ -51,6 +52,24 @@ namespace QuizApp.Tests
             TranslationResource.DicSettings.Init();
             Assert.Equal("Start Game", Translator.Dic.StartGame);
             Assert.Equal("Start Game", Application.Current.Resources["StartGame"]);
+        }
+
+        static System.Collections.Generic.IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
+
+        [Fact]
+        public void TheRegisterPageCountsTheLettersANameStillNeeds()
+        {
+            FormsHost.Host.Loop.Invoke(() =>
+            {
+                var page = new QuizGenerator02.Pages.RegisterPage();
+                var name = All(page).OfType<Entry>().Single();
+                Label Hint() => All(page).OfType<Label>().Single(l => l.TextColor == Color.Red);
+                Assert.Equal("3 Your name must include at least 3 letters.", Hint().Text);
+                name.Text = "ab";
+                Assert.Equal("1 Your name must include at least 3 letters.", Hint().Text);
+                name.Text = "abc";
+                Assert.Equal("", Hint().Text);
+            });
         }
 
         [Fact]
