@@ -51,9 +51,8 @@ namespace QuizApp.Tests
             var levels = JArray.Parse(json);
             Assert.Equal(Enumerable.Range(1, count), levels.Select(l => (int)l["nr"]));
             var props = levels.SelectMany(l => l["qs"]).Select(q => (string)q["p"]).Where(p => p != null).Distinct().ToList();
-            Assert.Contains("P17", props);
-            Assert.Contains("P135", props);
-            Assert.DoesNotContain("P30", props);
+            Assert.NotEmpty(props);
+            Assert.All(props, p => Assert.Contains(p, new[] { "P17", "P27", "P135" }));
             Assert.All(levels, l => Assert.True(l["qs"].Count() > 2));
 
             string original = new StreamReader(typeof(QuizData.QuizData).Assembly.GetManifestResourceStream("QuizData.Data.quiz.json")).ReadToEnd();
