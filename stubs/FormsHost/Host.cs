@@ -32,6 +32,15 @@ namespace FormsHost
             public Action<string> Type;
         }
 
+        /// <summary>
+        /// What a list shows: how many rows, and the views made for its items.
+        /// </summary>
+        class Rows
+        {
+            public int Shown = 8;
+            public Dictionary<object, object> Views = new Dictionary<object, object>();
+        }
+
         class Dialog
         {
             public string Title, Message;
@@ -43,8 +52,7 @@ namespace FormsHost
         static readonly List<(string text, Action tap)> notifications = new List<(string, Action)>();
         static readonly ConditionalWeakTable<object, object> seen = new ConditionalWeakTable<object, object>();
         static readonly HashSet<Element> captioned = new HashSet<Element>();
-        static readonly Dictionary<object, int> shownRows = new Dictionary<object, int>();
-        static readonly Dictionary<object, Dictionary<object, object>> rowViews = new Dictionary<object, Dictionary<object, object>>();
+        static readonly ConditionalWeakTable<View, Rows> lists = new ConditionalWeakTable<View, Rows>();
         static List<Item> items = new List<Item>();
         static Page shownPage;
         static string printed;
@@ -265,11 +273,7 @@ namespace FormsHost
             return sb.ToString();
         }
 
-        static void Add(StringBuilder sb, string text, Action tap)
-        {
-            items.Add(new Item { Text = text, Tap = tap });
-            sb.AppendLine("[" + items.Count + "] " + text);
-        }
+        static void Add(StringBuilder sb, string text, Action tap) => sb.AppendLine(Add(text, tap));
 
         static string Add(string text, Action tap = null, Action<string> type = null)
         {
@@ -381,10 +385,10 @@ namespace FormsHost
                     lines.Add(Shorten(Show(label.FormattedText?.ToString() ?? label.Text), 300));
                     return;
                 case ListView list:
-                    Rows(list, lines);
+                    ListRows(list, lines);
                     return;
                 case CollectionView collection:
-                    Rows(collection, lines);
+                    ListRows(collection, lines);
                     return;
                 case CarouselViewControl carousel:
                     lines.Add(Add("(carousel " + (carousel.Position + 1) + " of " + carousel.Count + ", type a number to swipe)", null, n => carousel.Position = int.Parse(n) - 1));
@@ -461,15 +465,12 @@ namespace FormsHost
         /// The rows of a list: eight at first, eight more for each tap on "more", as a user scrolls.
         /// A row that comes into view is reported to the list.
         /// </summary>
-        static void Rows(View view, List<string> lines)
+        static void ListRows(View view, List<string> lines)
         {
             var list = view as ListView;
             if (list?.Header is View header)
                 Walk(header, lines);
-            if (!shownRows.ContainsKey(view))
-                shownRows[view] = 8;
-            if (!rowViews.ContainsKey(view))
-                rowViews[view] = new Dictionary<object, object>();
+            var state = lists.GetOrCreateValue(view);
             var source = (list?.ItemsSource ?? (view as CollectionView)?.ItemsSource)?.Cast<object>().ToList() ?? new List<object>();
             var rows = new List<(object item, DataTemplate template)>();
             foreach (var item in source)
@@ -483,15 +484,15 @@ namespace FormsHost
                     rows.Add((item, list?.ItemTemplate ?? (view as CollectionView).ItemTemplate));
             }
             int count = 0;
-            foreach (var (item, template) in rows.Take(shownRows[view]))
+            foreach (var (item, template) in rows.Take(state.Shown))
             {
-                if (!rowViews[view].TryGetValue(item, out var row))
+                if (!state.Views.TryGetValue(item, out var row))
                 {
                     var t = template is DataTemplateSelector selector ? selector.SelectTemplate(item, view) : template;
                     row = t?.CreateContent() ?? new TextCell { Text = item.ToString() };
                     ((BindableObject)row).BindingContext = item;
                     ((Element)row).Parent = view;
-                    rowViews[view][item] = row;
+                    state.Views[item] = row;
                     if (row is Cell newCell && list != null && !(list.IsGroupingEnabled && template == list.GroupHeaderTemplate))
                         list.SendCellAppearing(newCell);
                 }
@@ -504,7 +505,7 @@ namespace FormsHost
                 count++;
             }
             if (rows.Count > count)
-                lines.Add(Add("(" + (rows.Count - count) + " more)", () => shownRows[view] += 8));
+                lines.Add(Add("(" + (rows.Count - count) + " more)", () => state.Shown += 8));
             if (list?.Footer is View footer)
                 Walk(footer, lines);
         }
