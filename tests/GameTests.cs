@@ -92,6 +92,10 @@ namespace QuizApp.Tests
             app.Tap("Start Level 2");
             var levels = app.WaitFor("Locked Level");
             Assert.Matches(@"Unlocked Levels\n\[\d+\] Capitals / Image special \| 3 / 4 Points / 1\nCurrent Level\n\[\d+\] Capitals / Special \| 0 / 4 Points / 2\nLocked Level\n\[\d+\] Painters / random", levels);
+            app.Send("back");
+            Assert.DoesNotContain("Please wait!", app.WaitFor("Start Level 2"));
+            app.Tap("Start Level 2");
+            app.WaitFor("Locked Level");
             app.Tap("Painters / random");
             app.WaitFor("Level is locked!");
             app.Tap("OK");

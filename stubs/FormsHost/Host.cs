@@ -218,6 +218,13 @@ namespace FormsHost
             foreach (var p in new[] { main }.Concat(main.Navigation.NavigationStack).Concat(main.Navigation.ModalStack))
                 if (!p.IsPlatformEnabled)
                     p.IsPlatformEnabled = true;
+            if (main is INavigationPageController nav && !seen.TryGetValue(main, out _))
+            {
+                seen.Add(main, main);
+                nav.PushRequested += Transition;
+                nav.PopRequested += Transition;
+                nav.PopToRootRequested += Transition;
+            }
             Page page = CurrentPage;
             if (page != shownPage)
             {
@@ -226,6 +233,17 @@ namespace FormsHost
                 old?.SendDisappearing();
                 page.SendAppearing();
             }
+        }
+
+        /// <summary>
+        /// A push or pop ends as its transition does on a phone: after the work already queued on
+        /// the main thread has run.
+        /// </summary>
+        static void Transition(object sender, NavigationRequestedEventArgs e)
+        {
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Loop.Enqueue(() => done.SetResult(true));
+            e.Task = done.Task;
         }
 
         /// <summary>

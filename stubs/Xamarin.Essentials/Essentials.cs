@@ -154,7 +154,8 @@ namespace Xamarin.Essentials
             {
                 Values[key] = value;
                 Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-                new XElement("preferences", Values.Select(kv => new XElement("pref", new XAttribute("key", kv.Key), kv.Value))).Save(FilePath);
+                new XElement("preferences", Values.Select(kv => new XElement("pref", new XAttribute("key", kv.Key), kv.Value))).Save(FilePath + ".new");
+                File.Move(FilePath + ".new", FilePath, true);
             }
         }
     }
