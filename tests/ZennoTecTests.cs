@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -68,8 +70,10 @@ namespace QuizApp.Tests
             Assert.Equal("invalid player-key", e.Message);
         }
 
+        static string lastRequest;
+
         /// <summary>
-        /// A server that gives the same reply to every request.
+        /// A server that gives the same reply to every request and keeps the last request.
         /// </summary>
         static async Task<T> WithReply<T>(string reply, Func<CLSApiContext, Task<T>> call)
         {
@@ -84,6 +88,7 @@ namespace QuizApp.Tests
                     try
                     {
                         var c = listener.GetContext();
+                        lastRequest = new StreamReader(c.Request.InputStream).ReadToEnd();
                         c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(reply));
                         c.Response.Close();
                     }
@@ -105,6 +110,25 @@ namespace QuizApp.Tests
         {
             var e = await Assert.ThrowsAnyAsync<CLSApiException>(() => WithReply(reply, api => api.GetProjectAsync()));
             Assert.Equal(exception, e.GetType());
+        }
+
+        [Fact]
+        public async Task AScoreboardWithoutEntriesAndTimestampsInAnotherCalendar()
+        {
+            var board = await WithReply("{\"scoreboard\":{\"scoreboardReference\":\"" + Servers.Scoreboard + "\",\"name\":\"x\",\"description\":\"\",\"totalEntries\":0,\"playerUnique\":true}}", api => api.GetScoreboardAsync(Servers.Scoreboard));
+            Assert.Equal("x", board.Name);
+            Assert.Null(board.Entries);
+
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                var entry = await WithReply("{\"entry\":{\"rank\":1,\"value\":5,\"timestamp\":\"2026-12-18T10:00:00\",\"player\":{\"playerReference\":\"" + Servers.ApiKey + "\",\"name\":\"Ann\"}}}",
+                    api => api.InsertScoreboardRecordAsync(Servers.Scoreboard, Servers.ApiKey, "key", 5));
+                Assert.Equal(2026, entry.Timestamp.Year);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.Matches("\"Timestamp\": *\"" + DateTime.Now.Year + "-\\d\\d-\\d\\dT\\d\\d:\\d\\d:\\d\\d\"", lastRequest);
         }
 
         [Fact]

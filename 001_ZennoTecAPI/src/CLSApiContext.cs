@@ -1,6 +1,7 @@
 using ZennoTec.API.Exceptions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Json;
 using System.Linq;
 using System.Net.Http;
@@ -180,7 +181,7 @@ namespace ZennoTec.API
             json["PlayerKey"] = playerKey;
             json["Value"] = value;
             // Local time with no offset or zone, in ISO-like form such as 2024-01-05T13:07:42.
-            json["Timestamp"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+            json["Timestamp"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
 
             return await ApiResultRequest<CLSScoreboardEntry>("scoreboard/" + scoreboardApiReference + "/insert", json, "entry");
         }

@@ -28,7 +28,7 @@ namespace ZennoTec.API
 
             // A missing entries key yields a null array here, leaving Entries null instead of
             // empty.
-            var entriesJson = (JsonArray)scoreboardJson["entries"];
+            var entriesJson = scoreboardJson.ContainsKey("entries") ? (JsonArray)scoreboardJson["entries"] : null;
             // Throws if any entry is not a JSON object; the caller reports that as an invalid
             // response.
             Entries = entriesJson?.Cast<JsonObject>().Select(e => new CLSScoreboardEntry(e)).ToList().AsReadOnly();
