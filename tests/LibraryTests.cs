@@ -23,8 +23,11 @@ namespace QuizApp.Tests
             Assert.Equal(7, count.Get());
             count.Set(3);
 
+            new EVRERENPropertie.EVRERENDouble("Rate", a, 1.5).Set(2.5);
+
             Assert.Equal(3, new EVRERENPropertie.EVRERENInt("Count", a, 7).Get());
-            Assert.Equal(new Dictionary<string, string> { ["Name"] = "Ann", ["Count"] = "3" }, EVRERENFiles.LoadDirectory(a, true));
+            Assert.Equal(2.5, new EVRERENPropertie.EVRERENDouble("Rate", a, 1.5).Get());
+            Assert.Equal(new Dictionary<string, string> { ["Name"] = "Ann", ["Count"] = "3", ["Rate"] = "2.5" }, EVRERENFiles.LoadDirectory(a, true));
             Assert.Equal("Bob", EVRERENFiles.LoadDirectory(b, true)["Name"]);
         }
 
@@ -86,6 +89,7 @@ namespace QuizApp.Tests
             Assert.Equal("german | deutsch", Language.L_DE.Description);
             Assert.Equal("english", Language.L_EN.Description);
             Assert.Equal("co.jp", Language.L_JA.Domain);
+            Assert.Equal("com.br", Language.L_PT.Domain);
             Assert.Equal("GB", Language.L_EN_UK.ShourCountry);
             Assert.Equal(20, Language.All.Count);
         }

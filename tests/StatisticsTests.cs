@@ -27,20 +27,26 @@ namespace QuizApp.Tests
             Assert.Equal(1, annRank);
             Assert.Equal(2, (await bob.GetNewUserKey("Bob", key, 5)).Item2);
 
-            Assert.Equal(0, await bob.SetRankValue(key, 0));
+            Assert.Equal(2, await bob.SetRankValue(key, 0));
             Assert.Equal(1, await bob.SetRankValue(key, 30));
             Assert.Equal(2, await ann.GetRank(key));
 
             var entries = await ann.GetEntries(key, 10);
             Assert.Equal(new[] { "1# 30 - Bob", "2# 10 - Ann" }, entries.Select(e => e.ToString()));
             Assert.Equal(new[] { "#FFD700", "#C0C0C0" }, entries.Select(e => e.BGColor));
+
+            Assert.Equal(1, await ann.SetRankValue(key, 40));
+            Assert.Equal(2, await ann.SetRankValue(key, 40, bob.userId));
         }
 
         [Fact]
         public void L3_ModulesFromConfigTextAndFromTheConfigFile()
         {
-            string text = "<?xml version=\"1.0\"?><root><ID>com.example.x</ID><BundleId>com.example.x</BundleId><ShortAppName>X</ShortAppName><NAME_de>Iks</NAME_de><VersionDroid>7</VersionDroid></root>";
+            string text = "<?xml version=\"1.0\"?><root><ID>com.example.x</ID><ShortAppName>X</ShortAppName><NAME_de>Iks</NAME_de><VersionDroid>7</VersionDroid></root>";
+            var files = Directory.GetFileSystemEntries(Environment.CurrentDirectory);
             var fromText = new Module(text, false, "#ff0000", "QuizData.ModX.Config.Icon.png");
+            Assert.Equal(fromText.ID.Get(), fromText.BundleId.Get());
+            Assert.Equal(files, Directory.GetFileSystemEntries(Environment.CurrentDirectory));
             Assert.Equal("X", fromText.ShortAppName.Get());
             Assert.Equal("Iks", fromText.Name);
             Assert.Equal(7, fromText.VersionDroid.Get());

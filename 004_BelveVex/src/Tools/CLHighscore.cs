@@ -1,7 +1,7 @@
 /*
  * Lets the game submit a player's points to a ZennoTec scoreboard and read ranked pages
  * back. Every call first gets the one CLSApiContext that GetApiContext builds from the fixed key
- * and then reuses. Most methods catch every exception and return null or 0, so callers must check
+ * and, once the key is validated, reuses. Most methods catch every exception and return null or 0, so callers must check
  * the result. LastUser gets its count from GetEntriesCount, which reads TotalEntries from a
  * one-row GetUserHighscore query; EntriesArroundUser takes that last rank as its upper bound.
  */
@@ -24,10 +24,10 @@ namespace BelveVex.Tools
             {
                 if (apiContext != null)
                     return apiContext;
-                apiContext = new CLSApiContext(apiKey);
+                var context = new CLSApiContext(apiKey);
                 // Returns null when the key fails validation, or when construction or validation
-                // throws.
-                return await apiContext.ValidateKeyAsync() ? apiContext : null;
+                // throws; only a validated context is kept.
+                return await context.ValidateKeyAsync() ? apiContext = context : null;
             }
             catch (Exception)
             {

@@ -25,6 +25,7 @@ namespace BelveVex.Tools
             static Dictionary<string, IDictionary<string, string>> ds = new Dictionary<string, IDictionary<string, string>>();
 
             string filename;
+            bool isPath;
             IDictionary<string, string> d;
             string value;
             string defValue;
@@ -42,8 +43,8 @@ namespace BelveVex.Tools
                 }
                 else
                 {
-                    // With isPath false, the filename argument is parsed as XML text, yet it is
-                    // still used as the cache key and the save path.
+                    // With isPath false, the filename argument is parsed as XML text and used as
+                    // the cache key; such settings are kept in memory and never saved.
                     d = EVRERENFiles.LoadDirectory(filename, isPath);
                     if (d == null)
                         d = new Dictionary<string, string>();
@@ -51,6 +52,7 @@ namespace BelveVex.Tools
                 }
                 Key = key;
                 this.filename = filename;
+                this.isPath = isPath;
                 this.defValue = defValue;
             }
 
@@ -66,8 +68,11 @@ namespace BelveVex.Tools
                     this.value = value;
                     // Creates the folder before saving. Each save writes the whole dictionary,
                     // including the other keys.
-                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filename)));
-                    EVRERENFiles.SaveDictionary(d, filename);
+                    if (isPath)
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filename)));
+                        EVRERENFiles.SaveDictionary(d, filename);
+                    }
 
                     // Compares with the last value set through this instance, which starts as
                     // null. The first Set of a non-null value therefore always raises the event,
@@ -128,8 +133,8 @@ namespace BelveVex.Tools
 
             public EVRERENDouble(string key, string filename, double defValue = 0.0, bool isPath = true)
             {
-                dicString = new EVRERENString(key, filename, null, isPath);
-                Set(defValue);
+                // defValue is read while the file holds no value for this key.
+                dicString = new EVRERENString(key, filename, defValue.ToString(), isPath);
             }
 
             public double Get()

@@ -30,11 +30,12 @@ namespace BelveVex.Tools
         string token;
         long expiredTickMs;
         /// <summary>
-        /// These hold the last value SetRankValue sent successfully and the rank returned for it.
-        /// Both start at 0.
+        /// These hold the last value SetRankValue sent successfully, the rank returned for it and
+        /// the rank key and user it was sent for.
         /// </summary>
         long cacheRankValue = 0;
         long cacheRank = 0;
+        string cacheFor;
 
         public Highscore(string clientId = "YOUR_CLIENT_ID", string clientSecret = "YOUR_CLIENT_SECRET")
         {
@@ -55,10 +56,9 @@ namespace BelveVex.Tools
                 if (uId == null)
                     uId = userId;
 
-                // Sending the same value again returns the cached rank without a request. Because
-                // both caches start at 0, a first call with value 0 returns 0 without contacting
-                // the service.
-                if (cacheRankValue == rankValue)
+                // Sending the same value again for the same key and user returns the cached rank
+                // without a request.
+                if (cacheRankValue == rankValue && cacheFor == rankKey + "/" + uId)
                     return cacheRank;
 
                 JObject jObject = new JObject();
@@ -75,6 +75,7 @@ namespace BelveVex.Tools
                 long rank = (long)resultValues.GetValue("rank");
                 cacheRank = rank;
                 cacheRankValue = rankValue;
+                cacheFor = rankKey + "/" + uId;
                 return rank;
             }
             catch (Exception)

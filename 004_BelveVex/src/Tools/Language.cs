@@ -37,7 +37,7 @@ namespace BelveVex.Tools
         public static readonly Language L_HI = new Language("hi", "Hindi", "हिन्दी", "hi-IN", "Hindi", "Indien", null, 0, false, "in");
         public static readonly Language L_IT = new Language("it", "Italian", "italiano", "it-IT", "Italienisch", "Italien", null, 0, false, "it");
         public static readonly Language L_JA = new Language("ja", "Japanese", "日本の", "ja-JP", "Japanisch", "Japan", null, 0, false, "jp");
-        public static readonly Language L_KO = new Language("ko", "Korean", "한국의", "ko-KR", "Koreanisch", "Kroatien", null, 0, false, "com");
+        public static readonly Language L_KO = new Language("ko", "Korean", "한국의", "ko-KR", "Koreanisch", "Südkorea", null, 0, false, "com");
         public static readonly Language L_MS = new Language("ms", "Malaysian", "بهاسا ملايو\u200E", "ms-MY", "Malaiisch", "Malaysia", null, 0, false, "sg");
         public static readonly Language L_PL = new Language("pl", "Polish", "język polski", "pl-PL", "Polnisch", "Polen", null, 0, false, "com");
         public static readonly Language L_PT = new Language("pt", "Portuguese", "português", "pt-BR", "Portugiesisch (Brasilien)", "Brasilien", null, 0, false, "com.br");
@@ -79,9 +79,11 @@ namespace BelveVex.Tools
         /// </summary>
         public string ShourCountry { get; private set; }
 
+        readonly string url;
+
         /// <summary>
-        /// "en" gives "com", "ja" gives "co.jp", and any other code is returned as is, such as
-        /// "de".
+        /// "en" gives "com", "ja" gives "co.jp", and any other language the domain it was built
+        /// with, such as "com.br" for Portuguese.
         /// </summary>
         public string Domain
         {
@@ -91,7 +93,7 @@ namespace BelveVex.Tools
                 {
                     case "en": return "com";
                     case "ja": return "co.jp";
-                    default: return ShortString;
+                    default: return url;
                 }
             }
         }
@@ -125,6 +127,7 @@ namespace BelveVex.Tools
             SimilarLangs = similarLangs;
             Key = key;
             SubLang = subLang;
+            this.url = url;
         }
 
         /// <summary>

@@ -62,8 +62,10 @@ namespace BelveVex.Tools
                             }
                         }
                     }
-                    catch (WebException)
+                    catch (WebException e)
                     {
+                        // The error reply is closed as well, so its connection is let go.
+                        e.Response?.Close();
                     }
                     catch (Exception)
                     {
