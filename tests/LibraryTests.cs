@@ -110,15 +110,22 @@ namespace QuizApp.Tests
             {
                 new Translation("Hello", "Salut", "fr", true),
                 new Translation("Cat", "Chat", "fr", true),
+                new Translation("Hello", "Hi", "en", true),
                 new Translation("Dog", "Chien", "en", true),
             }, "fr", dir);
 
-            var read = XmlTranslation.ReadXmlTranslations(Path.Combine(dir, "TranslationResource", "translation_fr.xml"));
-            Assert.Equal(new[] { "Hello=Bonjour/fr", "Cat=Chat/fr", "Dog=Chien/en", "Old=Vieux/fr" }, read.Select(t => t.Key + "=" + t.LangTranslation + "/" + t.Language));
+            string file = Path.Combine(dir, "TranslationResource", "translation_fr.xml");
+            var read = XmlTranslation.ReadXmlTranslations(file);
+            Assert.Equal(new[] { "Hello=Bonjour/fr", "Cat=Chat/fr", "Hello=Hi/en", "Dog=Chien/en", "Old=Vieux/fr" }, read.Select(t => t.Key + "=" + t.LangTranslation + "/" + t.Language));
             Assert.False(read[0].Generated);
             string project = File.ReadAllText(Path.Combine(dir, "TranslatorLibrary.csproj"));
             Assert.Equal(1, project.Split("TranslationResource\\translation_fr.xml").Length - 1);
             Assert.Null(XmlTranslation.ReadXmlTranslations(Path.Combine(dir, "none.xml")));
+
+            string edited = File.ReadAllText(file).Replace("gen=\"False\"", "gen=\"no\"");
+            File.WriteAllText(file, edited);
+            Assert.False(XmlTranslation.WriteXmlTranslations(new List<Translation> { new Translation("Cat", "Chat", "fr", true) }, "fr", dir));
+            Assert.Equal(edited, File.ReadAllText(file));
         }
     }
 }

@@ -93,7 +93,8 @@ namespace RennoTra
         /// <summary>
         /// Merges output with the file already on disk for outLang, writes the result back and adds
         /// the file to the project as an embedded resource if it is not listed yet. The list passed
-        /// in is changed in place.
+        /// in is changed in place. Returns false, writing nothing, when the file on disk can't be
+        /// read.
         /// </summary>
         public static bool WriteXmlTranslations(List<Translation> output, string outLang=null, string path=null)
         {
@@ -114,8 +115,7 @@ namespace RennoTra
             string fileName = Path.Combine(path, "TranslationResource", resFileName);
             if (File.Exists(fileName))
             {
-                // A file that cannot be read counts as having no earlier entries, and it is then
-                // overwritten.
+                // A file that cannot be read is left as it is, and nothing is written.
                 List<Translation> inputOld = XmlTranslation.ReadXmlTranslations(inputFile: fileName);
                 if (inputOld != null)
                 {
@@ -127,11 +127,9 @@ namespace RennoTra
                             foreach(Translation output_t in output)
                             {
                                 // Only hand-edited old entries win: their text, Info and flag
-                                // replace the new entry with the same key. Generated old entries
-                                // give way to the fresh output. This loop matches on key only, so
-                                // an entry with the same key in another language is overwritten
-                                // too.
-                                if (output_t.Key == t.Key && !t.Generated)
+                                // replace the new entry with the same key and language. Generated
+                                // old entries give way to the fresh output.
+                                if (output_t.Equals(t) && !t.Generated)
                                 {
                                     output_t.LangTranslation = t.LangTranslation;
                                     output_t.Info = t.Info;
@@ -150,6 +148,8 @@ namespace RennoTra
                         }
                     }
                 }
+                else
+                    return false;
             }
 
             XmlWriterSettings xmlWriterSettings = new XmlWriterSettings { Indent = true };

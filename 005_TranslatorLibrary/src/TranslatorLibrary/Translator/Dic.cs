@@ -1044,13 +1044,10 @@ namespace TranslatorLibrary.Translator
             get; private set;
         } = "Team";
 
-        /// <summary>
-        /// The property name is Trivia, but its value is the same text as Team.
-        /// </summary>
         public static string Trivia
         {
             get; private set;
-        } = "Team";
+        } = "Trivia";
 
         public static string Puzzle
         {
