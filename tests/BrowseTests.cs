@@ -76,10 +76,8 @@ namespace QuizApp.Tests
             Assert.Contains("fourth rank", app.WaitFor("==== Rook ===="));
         }
 
-        [Fact]
-        public void A16_GiphyViewsShowTheGifOfTheirTerm()
+        static void PlayLevel2ToTheRatePopup(AppProcess app)
         {
-            using var app = new AppProcess(AppProcess.Prefs("Giphy", "LevelUnlock=2"));
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 2");
             app.Tap("Capitals / Special");
@@ -93,6 +91,13 @@ namespace QuizApp.Tests
                 app.Tap("<times>");
             }
             app.Tap("<arrow_right>");
+        }
+
+        [Fact]
+        public void A16_GiphyViewsShowTheGifOfTheirTerm()
+        {
+            using var app = new AppProcess(AppProcess.Prefs("Giphy", "LevelUnlock=2"));
+            PlayLevel2ToTheRatePopup(app);
             var rate = app.WaitFor("(web) https://giphy.com/embed/pLeAsE1");
             Assert.Contains("PLEASE!", rate);
             app.Tap("<star>");
@@ -101,6 +106,19 @@ namespace QuizApp.Tests
             var rank = app.WaitFor("VICTORY!");
             Assert.Contains("New Rank!", rank);
             Assert.DoesNotContain("giphy.com/embed", rank);
+        }
+
+        [Fact]
+        public void A16_AGiphyReplyOfAnotherShapeIsNoGif()
+        {
+            using var servers = new Servers();
+            servers.Settings["GIPHY_API_URL"] = servers.Url + "wikidata/w/api.php?action=wbgetentities&sites=enwiki&titles=x";
+            using var app = new AppProcess(AppProcess.Prefs("Giphy", "LevelUnlock=2"), servers: servers);
+            PlayLevel2ToTheRatePopup(app);
+            app.WaitFor("PLEASE!");
+            app.Tap("<star>");
+            app.WaitForOutput("[device] mail to app@app-provider.example");
+            Assert.DoesNotContain("app error", app.Output);
         }
     }
 }

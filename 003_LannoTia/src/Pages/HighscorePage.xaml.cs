@@ -128,6 +128,8 @@ namespace LannoTia.Pages
             catch (Exception e)
             {
                 ShowWaitDialog = false;
+                YourName.Text = RSPrefs.UserName;
+                await ShowInfoDialog(Translator.Dic.WeAreSorry);
                 return;
             }
         }

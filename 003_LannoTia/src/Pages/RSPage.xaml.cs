@@ -74,6 +74,7 @@ namespace LannoTia.Pages
                     {
                         waitTxt = value;
                         waitLabel.Text = value;
+                        waitLabel.IsVisible = true;
                     });
             }
         }
@@ -86,6 +87,7 @@ namespace LannoTia.Pages
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         waitLabel.Text = waitTxt + ": " + value;
+                        waitLabel.IsVisible = true;
                     });
             }
         }

@@ -127,7 +127,6 @@ namespace LannoTia.Tools
                 v.Opacity = 1;
                 v.IsVisible = true;
                 await v.FadeTo(0, ms);
-                v.IsVisible = false;
                 return;
             }
             catch (Exception e)
@@ -136,7 +135,7 @@ namespace LannoTia.Tools
             }
             finally
             {
-                v.IsVisible = true;
+                v.IsVisible = false;
             }
         }
 

@@ -167,7 +167,7 @@ namespace LannoTia.Views
 					url += "https://www.facebook.com/";
 					break;
 				case TYPE_INSTAGRAM:
-					url += Tools.FAChars.instagram;
+					url += "https://www.instagram.com/";
 					break;
 				case TYPE_GOOGLE:
 					url += "https://www.google." + Config.MainLanguage.Domain + "/search?q=" + System.Web.HttpUtility.UrlEncode(Value);

@@ -281,6 +281,8 @@ namespace LannoTia.Views
         catch (Exception ex)
         {
           Log.Trace(ex.Message);
+          Error?.Invoke();
+          loading = false;
         }
       }
       else
@@ -328,32 +330,42 @@ namespace LannoTia.Views
       }
 
       Log.Trace("Giphy request:" + searchWord + "; result: " + res);
-      var json = JObject.Parse(res);
-      var lJson = (JArray)json.SelectToken("data");
-      if (lJson.Count == 0)
+      try
       {
-        Log.Trace("No valid Giphy response. (No Connection?)");
+        var json = JObject.Parse(res);
+        var lJson = (JArray)json.SelectToken("data");
+        if (lJson.Count == 0)
+        {
+          Log.Trace("No valid Giphy response. (No Connection?)");
+          Error?.Invoke();
+          loading = false;
+          return;
+        }
+
+        var j = (JObject)lJson.First;
+        var id = (string)j.SelectToken("id");
+        var fixedWidth = (JObject)((JObject)j.SelectToken("images")).SelectToken("fixed_width");
+        Width = (long)fixedWidth.GetValue("width");
+        Height = (long)fixedWidth.GetValue("height");
+        InitById(id);
+
+        var pag = (JObject)json.SelectToken("pagination");
+        var count = (long)pag.GetValue("total_count");
+        if (count > 100)
+        {
+          count = count / 10;
+        }
+
+        RSPrefs.SetValue(key + "Max", count);
+        Load?.Invoke();
+      }
+      catch (Exception ex)
+      {
+        // A reply of another shape is taken as one without data.
+        Log.Trace(ex.Message);
         Error?.Invoke();
         loading = false;
-        return;
       }
-
-      var j = (JObject)lJson.First;
-      var id = (string)j.SelectToken("id");
-      var fixedWidth = (JObject)((JObject)j.SelectToken("images")).SelectToken("fixed_width");
-      Width = (long)fixedWidth.GetValue("width");
-      Height = (long)fixedWidth.GetValue("height");
-      InitById(id);
-
-      var pag = (JObject)json.SelectToken("pagination");
-      var count = (long)pag.GetValue("total_count");
-      if (count > 100)
-      {
-        count = count / 10;
-      }
-
-      RSPrefs.SetValue(key + "Max", count);
-      Load?.Invoke();
     }
 
     public async void InitById(string id)
