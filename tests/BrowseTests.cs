@@ -80,7 +80,7 @@ namespace QuizApp.Tests
         {
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 2");
-            app.Tap("Capitals / Special");
+            app.Tap("| 0/4 / Special");
             app.Tap("Europe");
             for (int i = 2; i <= 4; i++)
             {

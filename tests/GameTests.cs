@@ -80,6 +80,13 @@ namespace QuizApp.Tests
             app.WaitForOutput("speaks \"You were too slow!\"", 25);
             app.WaitFor("0s");
             app.Send("back");
+            app.WaitFor("Start Level 1");
+            Assert.DoesNotContain("You have left the app!", app.Output);
+
+            app.Tap("Start Level 1");
+            app.WaitFor("1/4 Questions");
+            app.WaitFor("8s");
+            app.Send("back");
             app.WaitForOutput("speaks \"You have left the app!\"");
             app.WaitFor("Start Level 1");
         }
@@ -91,15 +98,15 @@ namespace QuizApp.Tests
             app.WaitFor("Points: 0 Rank: -");
             app.Tap("Start Level 2");
             var levels = app.WaitFor("Locked Level");
-            Assert.Matches(@"Unlocked Levels\n\[\d+\] Capitals / Image special \| 3 / 4 Points / 1\nCurrent Level\n\[\d+\] Capitals / Special \| 0 / 4 Points / 2\nLocked Level\n\[\d+\] Painters / random", levels);
+            Assert.Matches(@"Unlocked Levels\n\[\d+\] Capitals \| 3/4 / Image special \| 3 / 4 Points / 1\nCurrent Level\n\[\d+\] Capitals >NEW< \| 0/4 / Special \| 0 / 4 Points / 2\nLocked Level\n\[\d+\] Painters \(4Q\) \| finish Level 2 first! / random", levels);
             app.Send("back");
             Assert.DoesNotContain("Please wait!", app.WaitFor("Start Level 2"));
             app.Tap("Start Level 2");
             app.WaitFor("Locked Level");
-            app.Tap("Painters / random");
+            app.Tap("/ random");
             app.WaitFor("Level is locked!");
             app.Tap("OK");
-            app.Tap("Capitals / Special");
+            app.Tap("| 0/4 / Special");
             for (int i = 1; i <= 4; i++)
             {
                 app.WaitFor(i + "/4 Questions");
@@ -114,6 +121,7 @@ namespace QuizApp.Tests
             app.WaitFor("Right answer 0 / 4");
             app.Tap("Repeat level");
             Assert.Contains("==== L2 Special ====", app.WaitFor("1/4 Questions"));
+            Assert.Single(Regex.Matches(app.Output, @"\[ads\] banner"));
         }
 
         [Fact]

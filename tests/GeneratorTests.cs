@@ -54,6 +54,7 @@ namespace QuizApp.Tests
             Assert.NotEmpty(props);
             Assert.All(props, p => Assert.Contains(p, new[] { "P17", "P27", "P135" }));
             Assert.All(levels, l => Assert.True(l["qs"].Count() > 2));
+            app.WaitFor(" Q:" + levels.Sum(l => l["qs"].Count()) + " ~");
 
             string original = new StreamReader(typeof(QuizData.QuizData).Assembly.GetManifestResourceStream("QuizData.Data.quiz.json")).ReadToEnd();
             Level.Init(json).Wait();
@@ -92,7 +93,7 @@ namespace QuizApp.Tests
 
             string wiki = "https://de.wikipedia.org/wiki/";
             app.Send("type " + app.NumberAfter("Namen auf Deutsch!") + " " + "Cities#4#true#false\\n" + string.Join("\\n", new[] { "Wien", "Prag", "Warschau", "Lissabon", "Athen" }.Select(t => wiki + t))
-                + "\\n\\nBreeds#0#true#true\\n" + string.Join("\\n", new[] { "Chartreux", "Chausie", "Cornish_Rex", "Devon_Rex", "Don_Sphynx", "Europäisch_Kurzhaar" }.Select(t => wiki + t)));
+                + "\\n\\nBreeds#0#true#true\\n" + string.Join("\\n", new[] { "Chartreux", "Chausie", "Cornish_Rex", "Devon_Rex", "Don_Sphynx", "Europäisch_Kurzhaar" }.Select(t => wiki + t)) + "\\n\\n");
             app.Tap("Generate All Cagegories");
             app.WaitFor("-- Fertig", 60);
             app.Tap("OK");
@@ -101,6 +102,10 @@ namespace QuizApp.Tests
             var breeds = JObject.Parse(File.ReadAllText(Path.Combine(app.Files, "cat_003_Breeds.json")))["elements"].Select(e => (string)e["id"]);
             Assert.Equal(5, breeds.Count());
             Assert.DoesNotContain("Q900006", breeds);
+
+            app.Send("type " + app.NumberAfter("Namen auf Deutsch!") + " Vienna");
+            app.Tap("Search");
+            app.WaitFor("alle: 1; geladen:1;");
 
             app.Tap("DeleteUWPFolder");
             app.Tap("Yes");

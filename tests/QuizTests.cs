@@ -42,7 +42,9 @@ namespace QuizApp.Tests
         public void ImageSetsAskEveryPictureWithThreeOthers()
         {
             var sets = QuestionSet.GetImageQuestionSets(Capitals);
-            Assert.Equal(new[] { 4, 5 }, sets.Select(s => s.Questions.Count));
+            Assert.Equal(new[] { 4, 5, 0 }, sets.Select(s => s.Questions.Count));
+            var painters = Category.AllCategories.Single(c => c.Name == "Painters").Entities;
+            Assert.Equal(new[] { 4, 5, 4 }, QuestionSet.GetImageQuestionSets(Capitals.Entities.Concat(painters.Take(2)).ToList()).Select(s => s.Questions.Count));
             var first = sets[0].Questions;
             Assert.Equal(new[] { Question.QuestionType.ImageToName, Question.QuestionType.NameToImage }, first.Take(2).Select(q => q.Type));
             Assert.Equal("Berlin", first[0].RightAnswerEntity.Label);
@@ -84,8 +86,8 @@ namespace QuizApp.Tests
             level.AnswerRight();
             var result = level.GetResult();
             Assert.True(result.HighScore);
-            Assert.Equal("award", result.title);
-            Assert.Equal("New record!", result.result);
+            Assert.Equal("winner", result.title);
+            Assert.Equal("New record!\nLevel 8 unlocked!", result.result);
             Assert.Equal(2, level.Record);
             Assert.Equal(12, RSPrefs.AppPoints.Get());
             Assert.Equal(8, RSPrefs.LevelUnlock.Get());
@@ -108,6 +110,19 @@ namespace QuizApp.Tests
             Assert.Equal(9, RSPrefs.LevelUnlock.Get());
             Assert.Equal(14, RSPrefs.AppPoints.Get());
             RSPrefs.LevelUnlock.Set(1);
+        }
+
+        [Fact]
+        public void ACategoryLoadedAgainKeepsItsEntitiesOnce()
+        {
+            string text = new System.IO.StreamReader(typeof(QuizData.QuizData).Assembly.GetManifestResourceStream("QuizData.Data.cat_000_Rang.json")).ReadToEnd();
+            var ranks = new Category(text);
+            ranks.initCategory().Wait();
+            ranks.initCategory("de").Wait();
+            InProcessApp.Settle();
+            Assert.Equal(6, ranks.Entities.Count);
+            Assert.Single(Category.AllCategories, c => c == ranks);
+            Category.AllCategories.Remove(ranks);
         }
 
         [Fact]

@@ -93,9 +93,10 @@ namespace QuizGenerator02
                 // links.
                 foreach (var category in FreeTextEditor.Text.Split(new string[] { "\r\r" }, StringSplitOptions.None))
                 {
-                    // If a block has no "\r" at all, IndexOf returns -1 and Substring throws.
-                    // Every block therefore needs a header line followed by at least one link.
+                    // A block without a "\r", such as the empty one after a trailing blank line,
+                    // holds no links and is skipped.
                     int ind = category.IndexOf("\r");
+                    if (ind < 0) continue;
 
                     string head = category.Substring(0, ind);
                     // The link part keeps its leading "\r". StartFreeTextSearch splits on '\r' and
@@ -199,7 +200,7 @@ namespace QuizGenerator02
             // globalCount is static and is never reset, so file numbers keep rising across runs on
             // this page. For example, the third category saved is written as cat_003_Cats.json.
             globalCount++;
-            string path = PlatformTools.GetPath($"cat_{globalCount.ToString("D3")}_{engName.Replace(" ", "_")}.json");
+            string path = PlatformTools.GetPath($"cat_{globalCount.ToString("D3")}_{engName.Replace(" ", "_").Replace("/", "_").Replace("\\", "_")}.json");
             File.WriteAllText(path, text);
 
             Reset();
@@ -241,11 +242,10 @@ namespace QuizGenerator02
                 if (id.Contains("action=edit") || id.Contains("#")) continue;
                 string before = id;
                 // A single line is always resolved through Wikipedia, even when it contains no
-                // "wikipedia.org". In that case IndexOf returns -1 and the two-letter language
-                // code is read from position 7.
+                // "wikipedia.org". A line without an address is a title in the app language.
                 if (split.ToLower().Contains("wikipedia.org") || splits.Length == 1)
                 {
-                    var lang = split.Substring("https://".Length + split.IndexOf("https://"), 2);
+                    var lang = split.Contains("https://") ? split.Substring("https://".Length + split.IndexOf("https://"), 2) : LannoTia.Tools.Config.MainLanguage.ShortString;
                     id = await WikiDataTools.IdByName(id.Replace("_", " "), lang);
                 }
                 if (id != null && id != "-1")
@@ -321,7 +321,8 @@ namespace QuizGenerator02
         {
 
             int counter = 0;
-            foreach (var item in ResultsEntities)
+            // A copy, as lookups on other threads insert while this loop awaits.
+            foreach (var item in ResultsEntities.ToList())
             {
                 try
                 {

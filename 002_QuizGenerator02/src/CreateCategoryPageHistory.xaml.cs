@@ -99,7 +99,7 @@ namespace QuizGenerator02
                 // and two saves within the same second overwrite each other.
                 String filename = PlatformTools.GetPath("cat_" +
                                                           date.Year + "_" + date.DayOfYear + "_" + date.Hour + "h" + date.Minute + "m" + date.Second + "s" +
-                                                          CategoryNameEditor.Text.Replace(" ", "_") +
+                                                          (CategoryNameEditor.Text ?? "").Replace(" ", "_").Replace("/", "_").Replace("\\", "_") +
                                                           ".json");
                 // Create new file
                 File.WriteAllText(filename, content);
@@ -112,9 +112,8 @@ namespace QuizGenerator02
 
         private async void StartFreeTextSearch(String text)
         {
-            // One seed per line. Only '\r' is split on, so with "\r\n" input the later pieces
-            // start with '\n'.
-            String[] splits = text.Split('\r');
+            // One seed per line, ending in '\r', '\n' or both.
+            String[] splits = text.Split('\r', '\n');
             FreeTextEditor.Text = "";
             FreeTextEditor.Focus();
             foreach (String s in splits)
@@ -140,6 +139,9 @@ namespace QuizGenerator02
 
         private async void StartSearchNext()
         {
+            // Without seeds there are no filters, and the limit must be a number.
+            if (sameValues == null || !int.TryParse(LimitEditor.Text, out int limit))
+                return;
             startSearch = true;
             FilterValuesLayout.BackgroundColor = Color.Gray;
             foreach (ConfigItemView item in filterConfigItmes)
@@ -147,10 +149,6 @@ namespace QuizGenerator02
                 item.AllowEdit = false;
             }
             String sqlString = "SELECT * WHERE {SERVICE wikibase:label { bd:serviceParam wikibase:language \"[AUTO_LANGUAGE], en\". }\n";
-            // Throws FormatException when LimitEditor does not hold an integer; nothing catches
-            // it.
-            int limit = int.Parse(LimitEditor.Text);
-
             // Each enabled shared property adds the triple "?a wdt:P wd:V" using its single value.
             // If none are enabled, the query has no pattern besides the label service.
             foreach (KeyValuePair<Propertie, List<Value>> pair in sameValues)
@@ -198,7 +196,8 @@ namespace QuizGenerator02
             QuizElementsStackLayout.Children.Clear();
             int i = 0;
 
-            foreach (Entity entity in ResultsEntity)
+            // A copy, as seeds and searches add to the list while this loop awaits.
+            foreach (Entity entity in ResultsEntity.ToList())
             {
                 try
                 {
@@ -332,14 +331,13 @@ namespace QuizGenerator02
                             {
                                 if (j == 1)
                                 {
-                                    // The entity's own value list is stored in the map the first
-                                    // time its property is seen. Merging later values then adds
-                                    // them to that same list object.
-                                    allPropsResult.Add(pair.Key, pair.Value);
+                                    // A copy of the entity's value list, so merging later
+                                    // values leaves the entity's own claims as they are.
+                                    allPropsResult.Add(pair.Key, new List<Value>(pair.Value));
                                 }
                                 else if (j == 0)
                                 {
-                                    allPropsResource.Add(pair.Key, pair.Value);
+                                    allPropsResource.Add(pair.Key, new List<Value>(pair.Value));
                                 }
                             }
                         }
@@ -485,7 +483,9 @@ namespace QuizGenerator02
             else
             {
                 ScrollViewStackLayout.Children.Remove(item);
-                EntityList.Remove(entity);
+                // A seed that is already in the list stays there.
+                if (!res)
+                    EntityList.Remove(entity);
             }
 
             // Enabled seeds are themselves candidates, so they are merged into the results before

@@ -33,12 +33,17 @@ namespace QuizGenerator02.Generator
                 AddLevel(l);
             }
 
-            // Rebuilds the whole list from the final set, resetting the row number to 1 so
-            // numbering restarts.
+            // Rebuilds the whole list from the final set, resetting the row number to 1 and the
+            // question count to 0. The reset is queued on the main thread behind the rows already
+            // queued, so none of them is added after it.
             void onFinish(List<Level> levels)
             {
-                i = 1;
-                DebugStackLayout.Children.Clear();
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    i = 1;
+                    qCount = 0;
+                    DebugStackLayout.Children.Clear();
+                });
                 foreach (var l in levels)
                 {
                     AddLevel(l);
@@ -92,8 +97,6 @@ namespace QuizGenerator02.Generator
 
                     DebugStackLayout.Children.Add(hrz);
 
-                    // qCount is never reset in onFinish, so the rebuild adds every level's
-                    // questions a second time.
                     qCount += l.Questions.Count;
 
                     // Estimate assumes 5 seconds per question: 1440 questions gives 7200 s, shown

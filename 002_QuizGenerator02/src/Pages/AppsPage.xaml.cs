@@ -24,7 +24,7 @@ using App = QuizGenerator02.Tools.App;
             {
                 List<App> selectedApps = (await task).Where(a => a.Id.Replace("/", ".").Replace("\\", ".") != Tools.PlatformTools.PackageName && (Device.RuntimePlatform == "Android" || !string.IsNullOrEmpty(a.Id))).ToList();
                 MainListView.ItemsSource = selectedApps;
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         public void Click(object Sender, EventArgs args)

@@ -198,9 +198,9 @@ namespace QuizGenerator02.Pages
 
             CrossMTAdmob.Current.LoadInterstitial(Config.AdInterstitialKey);
 
-            // A new banner is added to row 4 on every InitLevel call while no purchase has been
+            // One banner is added to row 4 by the first InitLevel call while no purchase has been
             // made; NextQuestion collapses that row once the purchase flag is set.
-            if (!RSPrefs.Purchased.Get())
+            if (!RSPrefs.Purchased.Get() && bannerAd == null)
             {
                 bannerAd = new MTAdView()
                 {
@@ -639,9 +639,10 @@ namespace QuizGenerator02.Pages
                 this.timeCBV.PauseCountDown();
             }
 
-            // Leaving the page counts the current question as a cancelled wrong answer. It is also
-            // scored when no question is open, for example while the results are shown.
-            WrongAnswer(Translator.Dic.YouLeaveTheApp, true);
+            // Leaving the page counts the current question as a cancelled wrong answer, while one
+            // is open.
+            if (status == Status.TimeIsRunning)
+                WrongAnswer(Translator.Dic.YouLeaveTheApp, true);
         }
 
         public void SetLevelDetail(WikiElement detailEntity)

@@ -35,6 +35,7 @@ namespace QuizGenerator02.Pages
         GamePage gp = null;
         bool showCarousel;
         Tools.INotificationManager notificationManager;
+        static NotificationTool.NotificationDelegate notificationClick;
         private void InitPrev()
         {
             prevCount = 0;
@@ -56,10 +57,13 @@ namespace QuizGenerator02.Pages
 
                 notificationManager = DependencyService.Get<Tools.INotificationManager>();
                 // Notification taps can arrive before initialisation has finished.
-                // ShowNotification waits on initTask before it looks up the entity.
-                notificationManager.NotificationClickReceived += (str1, str2) => {
+                // ShowNotification waits on initTask before it looks up the entity. Only the newest
+                // start page handles them.
+                notificationManager.NotificationClickReceived -= notificationClick;
+                notificationClick = (str1, str2) => {
                     ShowNotification(str1, str2);
                 };
+                notificationManager.NotificationClickReceived += notificationClick;
 
                 notificationManager.InitializeNotificationManager();
 
@@ -123,30 +127,38 @@ namespace QuizGenerator02.Pages
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        if (RSPrefs.Preview)
+                        // The push runs later on the main thread, so its failure is caught here.
+                        try
                         {
-                            var page = new PreviewPage();
-                            await Application.Current.MainPage.Navigation.PushAsync(page, true);
-                            return;
-                        }
-
-                        // When only level 1 is unlocked, the game starts directly. The GamePage is
-                        // created once and reused on later taps.
-                        if (RSPrefs.LevelUnlock == 1)
-                        {
-                            if (gp == null)
+                            if (RSPrefs.Preview)
                             {
-                                gp = new GamePage(Level.AllLevels[0]);
+                                var page = new PreviewPage();
+                                await Application.Current.MainPage.Navigation.PushAsync(page, true);
+                                return;
                             }
 
-                            await Application.Current.MainPage.Navigation.PushAsync(gp, true);
-                            gp.Start();
+                            // When only level 1 is unlocked, the game starts directly. The GamePage is
+                            // created once and reused on later taps.
+                            if (RSPrefs.LevelUnlock == 1)
+                            {
+                                if (gp == null)
+                                {
+                                    gp = new GamePage(Level.AllLevels[0]);
+                                }
+
+                                await Application.Current.MainPage.Navigation.PushAsync(gp, true);
+                                gp.Start();
+                            }
+                            else
+                            {
+                                ShowWaitDialog = true;
+                                await Application.Current.MainPage.Navigation.PushAsync(levelPage, true);
+                                ShowWaitDialog = false;
+                            }
                         }
-                        else
+                        catch (Exception e)
                         {
-                            ShowWaitDialog = true;
-                            await Application.Current.MainPage.Navigation.PushAsync(levelPage, true);
-                            ShowWaitDialog = false;
+                            await ShowInfoDialog(Translator.Dic.PleaseWait, Translator.Dic.ThankYou);
                         }
                     });
 
@@ -237,9 +249,10 @@ namespace QuizGenerator02.Pages
             {
                 if (RSPrefs.Preview)
                 {
-                    // Each preview tap opens the next category. prevCount grows with every tap and
-                    // is reset only by InitPrev or by the bottom-bar tap.
-                    var t = Category.AllCategories[prevCount++];
+                    // Each preview tap opens the next category, from the first again after the
+                    // last. prevCount grows with every tap and is reset only by InitPrev or by the
+                    // bottom-bar tap.
+                    var t = Category.AllCategories[prevCount++ % Category.AllCategories.Count];
                     var cp2 = new CategoriesPage(t);
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -260,10 +273,10 @@ namespace QuizGenerator02.Pages
             {
                 if (RSPrefs.Preview)
                 {
-                    // Each preview tap moves on to the next language in Language.All. The stored
-                    // count is used directly as the index.
+                    // Each preview tap moves on to the next language in Language.All, from the first
+                    // again after the last.
                     RSPrefs.PreviewLangaugeCount.Set(RSPrefs.PreviewLangaugeCount.Get() + 1);
-                    RSPrefs.CurrentLanguage.Set(Language.All[(int)RSPrefs.PreviewLangaugeCount.Get()].ShortString, true);
+                    RSPrefs.CurrentLanguage.Set(Language.All[(int)(RSPrefs.PreviewLangaugeCount.Get() % Language.All.Count)].ShortString, true);
                     return;
                 }
 
@@ -925,8 +938,8 @@ namespace QuizGenerator02.Pages
                 Padding = new Thickness(0),
                 Margin = new Thickness(0, 0, 0, -1)
             };
-            AbsoluteLayout.SetLayoutBounds(BottomBar, new Rectangle(0, 0, 1, 1));
-            AbsoluteLayout.SetLayoutFlags(BottomBar, AbsoluteLayoutFlags.All);
+            AbsoluteLayout.SetLayoutBounds(BottomBar, new Rectangle(0, 1, 1, AbsoluteLayout.AutoSize));
+            AbsoluteLayout.SetLayoutFlags(BottomBar, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.WidthProportional);
 
             BottomBar.Children.Add(new ContentView
             {

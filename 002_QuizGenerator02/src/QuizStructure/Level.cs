@@ -160,10 +160,10 @@ namespace QuizGenerator02.QuizStructure
         }
 
         /// <summary>
-        /// When the category name is not null the ?? operand is never evaluated, so the NEW marker
-        /// and the score line are skipped.
+        /// The category name, the NEW marker on the level to play next, then the score or, on a
+        /// locked level, the level to finish first.
         /// </summary>
-        public string DescriptionString => Questions.First().RightAnswerEntity.Cat?.Name ?? (Nr == (long)RSPrefs.LevelUnlock ? " >NEW<" : "")
+        public string DescriptionString => (Questions.First().RightAnswerEntity.Cat?.Name ?? "") + (Nr == (long)RSPrefs.LevelUnlock ? " >NEW<" : "")
                 + (IsUnlocked ? $"\n{Record}/{Questions.Count}" : $" ({Questions.Count}Q)\nfinish Level {Nr-1} first!");
 
         public long DisplayWidth { get {
@@ -433,10 +433,9 @@ namespace QuizGenerator02.QuizStructure
                 leftButton = FAChars.rocket;
                 newHighScore = true;
             }
-            // The unlock message checks more than 80% or at most one wrong. The Record setter
-            // unlocks from about 69%, so the two rules differ: 7 of 10 unlocks without this
-            // message.
-            if ((float)currentPoints / Questions.Count > 0.8 || currentPoints+1 >= Questions.Count)
+            // The unlock message follows the Record setter's rule: NeedPoints or at most one
+            // wrong.
+            if (currentPoints >= NeedPoints || currentPoints+1 >= Questions.Count)
             {
                 if (!string.IsNullOrEmpty(ResultString))
                 {

@@ -231,6 +231,7 @@ namespace QuizGenerator02.QuizStructure
             List<Level> output = new List<Level>();
             int c = 0;
             bool hasMore;
+            int emptyPasses = 0;
             do
             {
                 hasMore = false;
@@ -238,8 +239,8 @@ namespace QuizGenerator02.QuizStructure
                 {
                     var levelList = new List<Level>();
                     // c increases across categories as well as rounds, so each category's slot
-                    // moves on one step per visit. Slots 0, 1, 3 and 5 all take image levels,
-                    // giving image levels four turns in seven.
+                    // moves on one step per visit. Slots 0, 3 and 5 take image levels, giving
+                    // image levels three turns in seven.
                     int add = c++ % 7;
 
                     switch (add)
@@ -248,7 +249,7 @@ namespace QuizGenerator02.QuizStructure
                             levelList = AllImageLevels.ContainsKey(cat) ? AllImageLevels[cat] : null;
                             break;
                         case 1:
-                            levelList = AllImageLevels.ContainsKey(cat) ? AllImageLevels[cat] : null;
+                            levelList = AllGroupLevels.ContainsKey(cat) ? AllGroupLevels[cat] : null;
                             break;
                         case 2:
                             levelList = AllStdLevels.ContainsKey(cat) ? AllStdLevels[cat] : null;
@@ -268,8 +269,8 @@ namespace QuizGenerator02.QuizStructure
                     }
 
                     // Taking the first element yields the easiest remaining level, since the lists
-                    // were sorted by Difficulty. The loop stops after a full pass in which no list
-                    // gave a level.
+                    // were sorted by Difficulty. The loop stops after seven passes in a row in
+                    // which no list gave a level, so each category's every slot was looked at.
                     if (levelList != null && levelList.Count > 0)
                     {
                         output.Add(levelList[0]);
@@ -277,7 +278,8 @@ namespace QuizGenerator02.QuizStructure
                         hasMore = true;
                     }
                 }
-            } while (hasMore);
+                emptyPasses = hasMore ? 0 : emptyPasses + 1;
+            } while (emptyPasses < 7);
 
             var joutput = new Newtonsoft.Json.Linq.JArray();
 

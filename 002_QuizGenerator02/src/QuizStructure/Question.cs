@@ -18,6 +18,11 @@ namespace QuizGenerator02.QuizStructure
     /// </summary>
     public class Question
     {
+        /// <summary>
+        /// One generator for all questions, so questions made in quick succession differ.
+        /// </summary>
+        static readonly System.Random random = new System.Random();
+
         public enum QuestionType
         {
             EntityToProps,
@@ -49,7 +54,7 @@ namespace QuizGenerator02.QuizStructure
             // are consecutive neighbours from a random start. The loop only ends after three
             // entities other than the right one are found, so the list needs at least four
             // distinct entries or it never returns.
-            int offset = new System.Random().Next(0, entities.Count);
+            int offset = random.Next(0, entities.Count);
             while (true)
             {
                 Entity e = entities[offset++ % entities.Count];

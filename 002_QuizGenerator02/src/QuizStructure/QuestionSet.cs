@@ -35,8 +35,7 @@ namespace QuizGenerator02.QuizStructure
 
         public static List<QuestionSet> GetPropertieQuestionSet(Category cat, bool infinity = false, Propertie without = null)
         {
-            // The without argument is not passed on; null is always used here.
-            return GetPropertieQuestionSet(cat.Entities, infinity, null,true);
+            return GetPropertieQuestionSet(cat.Entities, infinity, without,true);
         }
         public static List<QuestionSet> GetPropertieQuestionSet(List<Entity> entities, bool infinity = false, Propertie without = null,bool askPropertieToEntitie = true)
         {
@@ -69,14 +68,13 @@ namespace QuizGenerator02.QuizStructure
                 ct++;
                 // Without infinity, a set is closed when it reaches maxEntities, which then grows
                 // by one, so sets hold 4, 5, 6, … entities. The last entity always closes a set,
-                // because ct reaching the count of remaining entities means the list is exhausted.
-                // With infinity, only that condition closes a set, so all entities go into one.
+                // because ct counts every entity taken so far. With infinity, only that condition
+                // closes a set, so all entities go into one.
                 if (currentList.Count == maxEntities && !infinity || ct == sortedEntities.Count)
                 {
                     qs.Add(new QuestionSet(currentList));
                     currentList = new List<Entity>();
                     maxEntities++;
-                    ct = 0;
                 }
             }
             return qs;
@@ -257,7 +255,7 @@ namespace QuizGenerator02.QuizStructure
         public override string ToString()
         {
             StringBuilder s = new StringBuilder();
-            s.Append(" QSetType: " + GetType()?.ToString() + " (" + Questions.Count + "Fragen)\n\n\n\n");
+            s.Append(" QSetType: " + type + " (" + Questions.Count + "Fragen)\n\n\n\n");
             int ct = 1;
             foreach (Question q in Questions)
             {

@@ -505,7 +505,8 @@ namespace QuizGenerator02.RSPages
                 Margin = new Thickness(0, 0, 0, -2),
                 Children = { URLLabel, separator, BottomLayout }
             };
-            FillAbsolute(bottomStack);
+            AbsoluteLayout.SetLayoutBounds(bottomStack, new Rectangle(0, 1, 1, AbsoluteLayout.AutoSize));
+            AbsoluteLayout.SetLayoutFlags(bottomStack, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.WidthProportional);
 
             MainAbsoluteLayout = new AbsoluteLayout
             {

@@ -114,8 +114,8 @@ namespace QuizGenerator02.SolmeLia
             BindableProperty.Create("Image", typeof(string), typeof(RSQuizImageView),
                 string.Empty, BindingMode.OneWay, null, null, (b, ov, nv) => { });
         /// <summary>
-        /// The getter returns the resource id, which stays null until a non-empty image is set;
-        /// RefreshContent uses that null to decide whether the placeholder shows.
+        /// The getter returns the resource id, which is null while no image is set; RefreshContent
+        /// uses that null to decide whether the placeholder shows.
         /// </summary>
         public string Image
         {
@@ -126,6 +126,8 @@ namespace QuizGenerator02.SolmeLia
                 {
                     ImageViewBg.IsVisible = false;
                     ImageView.IsVisible = false;
+                    resourceID = null;
+                    resourceBitmap = null;
                 }
                 else
                 {
@@ -339,8 +341,11 @@ namespace QuizGenerator02.SolmeLia
                 Children = { PlaceHolderLabel },
             };
 
-            // Placeholder shows only while no image resource has been set.
-            PlaceHolderLabel.IsVisible = Image == null;
+            // Placeholder shows while no image resource has been set, and in text-only mode, which
+            // hides the pictures.
+            PlaceHolderLabel.IsVisible = Image == null || onlyText;
+            ImageViewBg.IsVisible = !onlyText;
+            ImageView.IsVisible = !onlyText;
 
             AnswerBox = new StackLayout
             {

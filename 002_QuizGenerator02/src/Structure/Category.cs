@@ -247,13 +247,8 @@ namespace QuizGenerator02.Structure
             {
                 return true;
             }
+            // The raw text is kept, so a later forced-language or preview load can read it again.
             JObject jCategory = JObject.Parse(jsonTxt);
-            if (forceLang == null)
-            {
-                // The raw text is dropped after a load in the default language. Only
-                // forced-language loads keep it.
-                jsonTxt = null;
-            }
 
             string lang = forceLang == null ? RSPrefs.CurrentLanguage.Get() : forceLang;
             // For language "de" the key "name_de" is used, falling back to "name".
@@ -328,23 +323,25 @@ namespace QuizGenerator02.Structure
                     return e1.GetLabel().CompareTo(e2.GetLabel());
                 });
             }
-            // Because the setter appends and filters, each load adds its entities to those already
-            // held.
+            // The setter appends and filters, so the entities of an earlier load are let go first.
+            this.entities.Clear();
             Entities = entities;
             isInit = true;
             try
             {
                 // The shared collection is changed on the UI thread. If dispatching throws, the
-                // topic is added directly on the current thread. Every completed call adds the
-                // topic again.
+                // topic is added directly on the current thread. A topic loaded again is not added
+                // twice.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    allCategories.Add(this);
+                    if (!allCategories.Contains(this))
+                        allCategories.Add(this);
                 });
             }
             catch (Exception)
             {
-                allCategories.Add(this);
+                if (!allCategories.Contains(this))
+                    allCategories.Add(this);
             }
             t.Print("Init Category time: " + Name, true, true);
             

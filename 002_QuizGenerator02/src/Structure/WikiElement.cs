@@ -24,7 +24,7 @@ namespace QuizGenerator02.Structure
         public bool init = false;
         public JObject inputJObject;
 
-        private readonly string[] withoutClaim = { "located in time zone", "viaf", "lcauth", "gnd", " id", "isni", "iso ", "wikimedia portal", "described by source", "ipa transcription", "discography", "diffrent from" };
+        private readonly string[] withoutClaim = { "located in time zone", "viaf", "lcauth", "gnd", " id", "isni", "iso ", "wikimedia portal", "described by source", "ipa transcription", "discography", "different from" };
         private bool enabled = true;
         public bool IsEnabaled
         {
@@ -121,7 +121,16 @@ namespace QuizGenerator02.Structure
                     string url = string.Format(Environment.GetEnvironmentVariable("WIKIPEDIA_URL") ?? "https://{0}.wikipedia.org", wikiLang.ShortString) + "/w/api.php?action=query&titles=" + wikiLinkEnd + "&prop=pageimages&format=json&pithumbsize=300";
 
                     using WebClient web = new WebClient();
-                    string s = web.DownloadString(url);
+                    string s;
+                    try
+                    {
+                        s = web.DownloadString(url);
+                    }
+                    catch (WebException)
+                    {
+                        // No connection or a failed request finds no image.
+                        return null;
+                    }
                     if (s.Contains("http"))
                     {
                         imageUrlWikiPedia = s.Substring(s.IndexOf("http"));
@@ -172,9 +181,8 @@ namespace QuizGenerator02.Structure
                     return "";
                 }
 
-                // This always builds the link from imageId. When only a Wikipedia image was found,
-                // the link ends with an empty file name.
-                return "https://commons.wikimedia.org/wiki/File:" + imageId;
+                // The Commons file page of imageId, or the Wikipedia image when only that was found.
+                return string.IsNullOrEmpty(imageId) ? image : "https://commons.wikimedia.org/wiki/File:" + imageId;
             }
         }
         public string WikipediaURL
@@ -488,7 +496,7 @@ namespace QuizGenerator02.Structure
                                         }
 
                                         // The image property is turned into imageId and is never a
-                                        // fact. Only jpg, jpeg and png names are taken, and a
+                                        // fact. Only jpg, jpeg and png names, in any case, are taken, and a
                                         // later matching file overwrites an earlier one. Spaces
                                         // become underscores before URL encoding, matching how
                                         // Commons file names are written.
@@ -496,7 +504,7 @@ namespace QuizGenerator02.Structure
                                         {
                                             string img = (string)((JObject)mainsnak.GetValue("datavalue")).GetValue("value");
 
-                                            if (!img.EndsWith("jpg") && !img.EndsWith("jpeg") && !img.EndsWith("png"))
+                                            if (!img.ToLower().EndsWith("jpg") && !img.ToLower().EndsWith("jpeg") && !img.ToLower().EndsWith("png"))
                                                 continue;
 
                                             img = img.Replace(" ", "_");

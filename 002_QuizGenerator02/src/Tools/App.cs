@@ -65,7 +65,7 @@ namespace QuizGenerator02.Tools
             {
                 if (mod != null)
                 {
-                    string id = Device.RuntimePlatform == Device.iOS ? mod.AppleId.Get() : (mod.ID.Get() ?? "");
+                    string id = Device.RuntimePlatform == Device.iOS ? (mod.AppleId.Get() ?? "") : (mod.ID.Get() ?? "");
                     App newMod = new App(mod.ShortAppName.Get(), mod.names[LannoTia.Tools.Config.MainLanguage].Get(), mod.AppColor.Get(), mod.XamarinIconPath, mod.HighscoreId.Get(), id);
                     allApps.Add(newMod);
                 }

@@ -13,7 +13,7 @@ namespace QuizGenerator02.Tools
     {
         public static async void ShowDialog(string title, string text)
         {
-            await Application.Current.MainPage.DisplayAlert(TranslatorLibrary.Translator.Dic.Reset, TranslatorLibrary.Translator.Dic.AllDataWillDeleted, TranslatorLibrary.Translator.Dic.OK);
+            await Application.Current.MainPage.DisplayAlert(title, text, TranslatorLibrary.Translator.Dic.OK);
         }
 
         public static async Task<bool> ShowRateDilog(RSPage rsPage)

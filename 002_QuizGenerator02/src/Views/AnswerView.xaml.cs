@@ -175,10 +175,14 @@ namespace QuizGenerator02.Views
                     }
                 }
 
-                await LannoTia.Tools.Animations.FadeToColor(rightAnswerView.ColorBackground, Color.FromHex("#aaffaa"));
-                if (rightAnswerView is RSQuizImageView)
+                // Text mode binds only four buttons, so a correct answer past them has no view.
+                if (rightAnswerView != null)
                 {
-                    ((RSQuizImageView)rightAnswerView).BGIsVisible = false;
+                    await LannoTia.Tools.Animations.FadeToColor(rightAnswerView.ColorBackground, Color.FromHex("#aaffaa"));
+                    if (rightAnswerView is RSQuizImageView)
+                    {
+                        ((RSQuizImageView)rightAnswerView).BGIsVisible = false;
+                    }
                 }
             }
 
@@ -371,9 +375,8 @@ namespace QuizGenerator02.Views
                 {
                     answers.Add(rightAnswer);
                 }
-                // -1 shuffles. Otherwise the correct entity is moved to forceCorrectAnswerNr and
-                // the entry there to the last slot; this assumes the correct entity is last, which
-                // holds only when it was just appended.
+                // -1 shuffles. Otherwise the correct entity swaps places with the entry at
+                // forceCorrectAnswerNr.
                 if (forceCorrectAnswerNr == -1)
                 {
                     Random rnd = new Random();
@@ -382,7 +385,7 @@ namespace QuizGenerator02.Views
                 }
                 else
                 {
-                    answers[answers.Count-1] = answers[forceCorrectAnswerNr];
+                    answers[answers.IndexOf(rightAnswer)] = answers[forceCorrectAnswerNr];
                     answers[forceCorrectAnswerNr] = rightAnswer;
                 }
                 this.answers = answers;
@@ -461,15 +464,11 @@ namespace QuizGenerator02.Views
                                 List<Value> lv = a.CLAIMS[answerPropertie];
                                 String s = Value.NiceString(lv, " & ", false);
                                 String d = Value.NiceString(lv, " & ", true);
-                                // When the plain text already contains the description, the
-                                // subtitle is dropped for this and every later button, since
-                                // showDescription stays false.
-                                if(s.ToLower().Contains(d.ToLower()))
-                                {
-                                    showDescription = false;
-                                }
+                                // When the plain text already contains the description, this
+                                // button shows no subtitle.
+                                bool withDescription = showDescription && !s.ToLower().Contains(d.ToLower());
 
-                                if (lv.Count == 1 && showDescription)
+                                if (lv.Count == 1 && withDescription)
                                 {
                                     view.MainLabelText=(s);
                                     view.SubLabelText=(d);

@@ -13,6 +13,10 @@ namespace QuizGenerator02.Views
         private int max;
         private bool timer;
         private bool stop;
+        /// <summary>
+        /// Counts the forced starts; a countdown chain of an earlier start ends at its next tick.
+        /// </summary>
+        private int run;
 
         public delegate void Finished();
         public event Finished FinishedEvent;
@@ -117,7 +121,9 @@ namespace QuizGenerator02.Views
             if (force)
             {
                 stop = false;
+                run++;
             }
+            int thisRun = run;
             if (stop)
             {
                 return;
@@ -139,7 +145,7 @@ namespace QuizGenerator02.Views
             }
             // The stop flag is checked after the delay so a pause during the wait keeps the
             // segment and text unchanged.
-            if (stop)
+            if (stop || thisRun != run)
             {
                 return;
             }
@@ -151,7 +157,7 @@ namespace QuizGenerator02.Views
             {
                 await Task.Delay(1000);
                 // A pause in the last second still prevents the finished event.
-                if (stop)
+                if (stop || thisRun != run)
                 {
                     return;
                 }
@@ -160,8 +166,8 @@ namespace QuizGenerator02.Views
             }
             else
             {
-                // Each tick schedules the next without awaiting it, so a second forced start while
-                // one chain is running leaves two chains ticking at once.
+                // Each tick schedules the next without awaiting it; a later forced start ends this
+                // chain.
                 StartCountDown(--count, false);
             }
         }

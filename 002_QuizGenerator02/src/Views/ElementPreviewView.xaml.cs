@@ -29,6 +29,7 @@ namespace QuizGenerator02.Views
         }
 
         bool showImage = false;
+        bool clickHandlersAdded;
         public bool ShowImage {
             private get => showImage;
             set
@@ -63,14 +64,16 @@ namespace QuizGenerator02.Views
 
             MainRsImageView.ShortText = entity.getShortLabel();
 
-            if (clickable)
+            if (clickable && !clickHandlersAdded)
             {
+                // The handlers are added once and open the entity the card shows at the time.
+                clickHandlersAdded = true;
                 // The animation runs on Pressed and navigation on Released, so the click effect
                 // starts at touch and the detail page opens when the finger lifts.
                 MainButton.Released += (s, e) =>
                 {
                     RSDetailPage f = new RSDetailPage();
-                    f.DetailEntity = entity;
+                    f.DetailEntity = this.entity;
                     Navigation.PushAsync(f);
                 };
 

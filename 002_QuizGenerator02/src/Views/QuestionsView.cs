@@ -41,8 +41,8 @@ namespace QuizGenerator02.Views
         public SmileyView sv;
 
         /// <summary>
-        /// Content is rebuilt on every size change, so rsImageView and debugLabel are new objects
-        /// each time; only questionLabel survives, keeping its text and font size.
+        /// Content is rebuilt on every size change; questionLabel, rsImageView and debugLabel are
+        /// kept, with their text, font size and image.
         /// </summary>
         public QuestionsView()
         {
@@ -71,11 +71,12 @@ namespace QuizGenerator02.Views
             }
             // Added before questionLabel, so the image sits under the semi-transparent label in
             // the same grid cell.
-            rsImageView = new QuizGenerator02.SolmeLia.RSQuizImageView
-            {
-                VerticalOptions = LayoutOptions.FillAndExpand,
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-            };
+            if (rsImageView == null)
+                rsImageView = new QuizGenerator02.SolmeLia.RSQuizImageView
+                {
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                };
 
             Grid grid = new Grid
             {
@@ -90,8 +91,8 @@ namespace QuizGenerator02.Views
             grid.Children.Add(questionLabel);
 
 
-            // Recreated on each rebuild, so DebugText set earlier is lost after a resize.
-            debugLabel = new Label { BackgroundColor = Color.FromRgba(1, 1, 1, 0.25), HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.End, TextColor = Color.Black, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill };
+            if (debugLabel == null)
+                debugLabel = new Label { BackgroundColor = Color.FromRgba(1, 1, 1, 0.25), HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.End, TextColor = Color.Black, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill };
             // The overlay is only placed on the card when debug preferences are on; otherwise the
             // text goes nowhere.
             if (LannoTia.RSPrefs.Debug)
