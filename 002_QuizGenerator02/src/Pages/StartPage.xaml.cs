@@ -137,8 +137,8 @@ namespace QuizGenerator02.Pages
                                 return;
                             }
 
-                            // When only level 1 is unlocked, the game starts directly. The GamePage is
-                            // created once and reused on later taps.
+                            // When only level 1 is unlocked, the game starts directly. The GamePage
+                            // is created once and reused on later taps.
                             if (RSPrefs.LevelUnlock == 1)
                             {
                                 if (gp == null)

@@ -176,13 +176,14 @@ namespace QuizGenerator02.Structure
         {
             get
             {
-                if (string.IsNullOrEmpty(image))
+                string found = image;
+                if (string.IsNullOrEmpty(found))
                 {
                     return "";
                 }
 
                 // The Commons file page of imageId, or the Wikipedia image when only that was found.
-                return string.IsNullOrEmpty(imageId) ? image : "https://commons.wikimedia.org/wiki/File:" + imageId;
+                return string.IsNullOrEmpty(imageId) ? found : "https://commons.wikimedia.org/wiki/File:" + imageId;
             }
         }
         public string WikipediaURL
@@ -496,15 +497,16 @@ namespace QuizGenerator02.Structure
                                         }
 
                                         // The image property is turned into imageId and is never a
-                                        // fact. Only jpg, jpeg and png names, in any case, are taken, and a
-                                        // later matching file overwrites an earlier one. Spaces
-                                        // become underscores before URL encoding, matching how
-                                        // Commons file names are written.
+                                        // fact. Only jpg, jpeg and png names, in any case, are
+                                        // taken, and a later matching file overwrites an earlier
+                                        // one. Spaces become underscores before URL encoding,
+                                        // matching how Commons file names are written.
                                         if (pString == "P18")
                                         {
                                             string img = (string)((JObject)mainsnak.GetValue("datavalue")).GetValue("value");
 
-                                            if (!img.ToLower().EndsWith("jpg") && !img.ToLower().EndsWith("jpeg") && !img.ToLower().EndsWith("png"))
+                                            string lower = img.ToLower();
+                                            if (!lower.EndsWith("jpg") && !lower.EndsWith("jpeg") && !lower.EndsWith("png"))
                                                 continue;
 
                                             img = img.Replace(" ", "_");

@@ -1,8 +1,8 @@
 /*
  * Lets the game submit a player's points to a ZennoTec scoreboard and read ranked pages
  * back. Every call first gets the one CLSApiContext that GetApiContext builds from the fixed key
- * and, once the key is validated, reuses. Most methods catch every exception and return null or 0, so callers must check
- * the result. LastUser gets its count from GetEntriesCount, which reads TotalEntries from a
+ * and, once the key is validated, reuses. Most methods catch every exception and return null or
+ * 0, so callers must check the result. LastUser gets its count from GetEntriesCount, which reads TotalEntries from a
  * one-row GetUserHighscore query; EntriesArroundUser takes that last rank as its upper bound.
  */
 using System;

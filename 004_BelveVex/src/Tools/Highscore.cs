@@ -55,10 +55,11 @@ namespace BelveVex.Tools
             {
                 if (uId == null)
                     uId = userId;
+                string sentFor = rankKey + "/" + uId;
 
                 // Sending the same value again for the same key and user returns the cached rank
                 // without a request.
-                if (cacheRankValue == rankValue && cacheFor == rankKey + "/" + uId)
+                if (cacheRankValue == rankValue && cacheFor == sentFor)
                     return cacheRank;
 
                 JObject jObject = new JObject();
@@ -75,7 +76,7 @@ namespace BelveVex.Tools
                 long rank = (long)resultValues.GetValue("rank");
                 cacheRank = rank;
                 cacheRankValue = rankValue;
-                cacheFor = rankKey + "/" + uId;
+                cacheFor = sentFor;
                 return rank;
             }
             catch (Exception)
