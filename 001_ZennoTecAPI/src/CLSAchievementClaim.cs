@@ -18,13 +18,13 @@ namespace ZennoTec.API
         /// Must keep exactly this internal JsonObject signature, since the context looks it up by
         /// reflection.
         /// </summary>
-        internal CLSAchievementClaim(JsonObject projectJson)
+        internal CLSAchievementClaim(JsonObject claimJson)
         {
-            PlayerApiReference = projectJson["playerReference"];
-            AchievementApiReference = projectJson["achievementReference"];
-            Progress = projectJson["progress"];
-            Done = projectJson["done"];
-            Updated = DateTime.Parse(projectJson["updated"]);
+            PlayerApiReference = claimJson["playerReference"];
+            AchievementApiReference = claimJson["achievementReference"];
+            Progress = claimJson["progress"];
+            Done = claimJson["done"];
+            Updated = DateTime.Parse(claimJson["updated"]);
         }
     }
 }

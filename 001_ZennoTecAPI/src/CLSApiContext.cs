@@ -250,7 +250,7 @@ namespace ZennoTec.API
         /// Requires the reply to contain the result key; any failure while building the typed
         /// object is reported as an invalid response.
         /// </summary>
-        private async Task<CLSResult> ApiResultRequest<CLSResult>(String partialUrl, JsonValue requestJson, String resultKey) where CLSResult : CLSObject
+        private async Task<TResult> ApiResultRequest<TResult>(String partialUrl, JsonValue requestJson, String resultKey) where TResult : CLSObject
         {
             var result = await ApiRequest(BaseUrl + partialUrl, requestJson);
 
@@ -260,7 +260,7 @@ namespace ZennoTec.API
             var resultJson = result[resultKey];
             try
             {
-                return GenericCLSResult<CLSResult>(resultJson);
+                return GenericCLSResult<TResult>(resultJson);
             }
             catch (Exception)
             {
@@ -268,7 +268,7 @@ namespace ZennoTec.API
             }
         }
 
-        private async Task<List<CLSResult>> ApiResultArrayRequest<CLSResult>(String partialUrl, JsonValue requestJson, String resultKey) where CLSResult : CLSObject
+        private async Task<List<TResult>> ApiResultArrayRequest<TResult>(String partialUrl, JsonValue requestJson, String resultKey) where TResult : CLSObject
         {
             var result = await ApiRequest(BaseUrl + partialUrl, requestJson);
 
@@ -283,7 +283,7 @@ namespace ZennoTec.API
             try
             {
                 // One bad element fails the whole list; no partial result is returned.
-                return resultJsonArray.Select(GenericCLSResult<CLSResult>).ToList();
+                return resultJsonArray.Select(GenericCLSResult<TResult>).ToList();
             }
             catch (Exception)
             {
@@ -291,10 +291,10 @@ namespace ZennoTec.API
             }
         }
 
-        private CLSResult GenericCLSResult<CLSResult>(JsonValue json) where CLSResult : CLSObject
+        private TResult GenericCLSResult<TResult>(JsonValue json) where TResult : CLSObject
         {
             if (json is JsonObject jsonObject)
-                return GenericCLSResult<CLSResult>(jsonObject);
+                return GenericCLSResult<TResult>(jsonObject);
 
             throw new CLSInvalidResponseException();
         }
@@ -303,9 +303,9 @@ namespace ZennoTec.API
         /// Each result type must declare a non-public instance constructor taking exactly one
         /// JsonObject; otherwise GetConstructor returns null and Invoke throws.
         /// </summary>
-        private CLSResult GenericCLSResult<CLSResult>(JsonObject json) where CLSResult : CLSObject
+        private TResult GenericCLSResult<TResult>(JsonObject json) where TResult : CLSObject
         {
-            return (CLSResult)typeof(CLSResult).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(JsonObject) }, null).Invoke(new object[] { json });
+            return (TResult)typeof(TResult).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(JsonObject) }, null).Invoke(new object[] { json });
         }
 
         private async Task<JsonObject> ApiRequest(String url, JsonValue content)
@@ -351,7 +351,7 @@ namespace ZennoTec.API
             if (String.IsNullOrWhiteSpace(apiReference))
                 throw new ArgumentOutOfRangeException(referenceName, apiReference, "ApiReference must be non null or whitespace.");
 
-            if (!Guid.TryParse(apiReference, out var guid))
+            if (!Guid.TryParse(apiReference, out _))
                 throw new ArgumentOutOfRangeException(referenceName, apiReference, "ApiReference is not valid.");
         }
 
