@@ -77,8 +77,7 @@ namespace RennoTra
                         bool generated = t.Attribute("gen") == null ? false : bool.Parse(t.Attribute("gen").Value);
                         string value = t.Value;
                         string info = t.Attribute("info") == null ? null : t.Attribute("info").Value;
-                        Translation tmp = new Translation(key, value, lang, generated, info);
-                        output.Add(tmp);
+                        output.Add(new Translation(key, value, lang, generated, info));
                     }
                 }
                 return output;
