@@ -27,8 +27,8 @@ namespace QuizApp.Tests
 
             Assert.Equal(3, new EVRERENPropertie.EVRERENInt("Count", a, 7).Get());
             Assert.Equal(2.5, new EVRERENPropertie.EVRERENDouble("Rate", a, 1.5).Get());
-            Assert.Equal(new Dictionary<string, string> { ["Name"] = "Ann", ["Count"] = "3", ["Rate"] = "2.5" }, EVRERENFiles.LoadDirectory(a, true));
-            Assert.Equal("Bob", EVRERENFiles.LoadDirectory(b, true)["Name"]);
+            Assert.Equal(new Dictionary<string, string> { ["Name"] = "Ann", ["Count"] = "3", ["Rate"] = "2.5" }, EVRERENFiles.LoadDictionary(a, true));
+            Assert.Equal("Bob", EVRERENFiles.LoadDictionary(b, true)["Name"]);
         }
 
         [Fact]
@@ -62,9 +62,9 @@ namespace QuizApp.Tests
         {
             string dir = Folder(), file = Path.Combine(dir, "d.xml");
             EVRERENFiles.SaveDictionary(new Dictionary<string, string> { ["A"] = "1", ["B"] = "two" }, file);
-            Assert.Equal("two", EVRERENFiles.LoadDirectory(file, true)["B"]);
-            Assert.Null(EVRERENFiles.LoadDirectory(Path.Combine(dir, "none.xml"), true));
-            Assert.Equal("x", EVRERENFiles.LoadDirectory("<?xml version=\"1/0\"?><root><A>x</A></root>", false)["A"]);
+            Assert.Equal("two", EVRERENFiles.LoadDictionary(file, true)["B"]);
+            Assert.Null(EVRERENFiles.LoadDictionary(Path.Combine(dir, "none.xml"), true));
+            Assert.Equal("x", EVRERENFiles.LoadDictionary("<?xml version=\"1/0\"?><root><A>x</A></root>", false)["A"]);
 
             string from = Path.Combine(dir, "from"), to = Path.Combine(dir, "to");
             Directory.CreateDirectory(Path.Combine(from, "sub"));

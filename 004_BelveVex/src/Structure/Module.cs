@@ -9,19 +9,18 @@ using Newtonsoft.Json;
 using QuizData;
 
 using BelveVex.Tools;
-using RSAString = BelveVex.Tools.EVRERENPropertie.EVRERENString;
-using RSAInt = BelveVex.Tools.EVRERENPropertie.EVRERENInt;
+using static BelveVex.Tools.EVRERENPropertie;
 
 namespace BelveVex.Structure {
     public class Module {
 
         private static List<Module> allModules;
-        public Dictionary<Language, RSAString> names = new Dictionary<Language, RSAString>();
+        public Dictionary<Language, EVRERENString> names = new Dictionary<Language, EVRERENString>();
 
         public string path;
         public string name;
 
-        private RSAString RSSelect { get; }
+        private EVRERENString RSSelect { get; }
 
 
         public const string STATUS_PREPARATION = "Preparation";
@@ -81,47 +80,47 @@ namespace BelveVex.Structure {
 
 
             // Contains compares references because Module does not override Equals, so every new
-            // instance is added. Line 39 has already set allModules, so this getter does not
-            // rescan resources while a scan is building modules.
+            // instance is added. The constructor's first lines have already set allModules, so
+            // this getter does not rescan resources while a scan is building modules.
             if (!AllModules.Contains(this))
                 AllModules.Add(this);
 
-            DroidStatus = new RSAString("DroidStatus", androidResourceName, null, desktop);
-            IOSStatus = new RSAString("IOSStatus", androidResourceName, null, desktop);
+            DroidStatus = new EVRERENString("DroidStatus", androidResourceName, null, desktop);
+            IOSStatus = new EVRERENString("IOSStatus", androidResourceName, null, desktop);
 
-            VersioniOS = new RSAInt("VersioniOS", androidResourceName, 0, desktop);
-            VersionDroid = new RSAInt("VersionDroid", androidResourceName, 0, desktop);
+            VersioniOS = new EVRERENInt("VersioniOS", androidResourceName, 0, desktop);
+            VersionDroid = new EVRERENInt("VersionDroid", androidResourceName, 0, desktop);
 
-            ShortAppName = new RSAString("ShortAppName", androidResourceName, name, desktop);
-            Plural = new RSAString("Plural", androidResourceName, null, desktop);
+            ShortAppName = new EVRERENString("ShortAppName", androidResourceName, name, desktop);
+            Plural = new EVRERENString("Plural", androidResourceName, null, desktop);
 
-            HighscoreId = new RSAString("HighscoreId", androidResourceName, "TestKey1", desktop);
-            AppleId = new RSAString("AppleId", androidResourceName, null, desktop);
+            HighscoreId = new EVRERENString("HighscoreId", androidResourceName, "TestKey1", desktop);
+            AppleId = new EVRERENString("AppleId", androidResourceName, null, desktop);
 
-            AppName = new RSAString("AppName", androidResourceName, name, desktop);
+            AppName = new EVRERENString("AppName", androidResourceName, name, desktop);
 
-            GiphyKey = new RSAString("GiphyKey", androidResourceName, "YOUR_GIPHY_API_KEY", desktop);
+            GiphyKey = new EVRERENString("GiphyKey", androidResourceName, "YOUR_GIPHY_API_KEY", desktop);
 
-            AppColor = new RSAString("Color", androidResourceName, "#777777", desktop);
-            Create = new RSAString("Create", androidResourceName, null, desktop);
-            Icon = new RSAString("Icon", androidResourceName, null, desktop);
-            ID = new RSAString("ID", androidResourceName, null, desktop);
-            BundleId = new RSAString("BundleId", androidResourceName, null, desktop);
+            AppColor = new EVRERENString("Color", androidResourceName, "#777777", desktop);
+            Create = new EVRERENString("Create", androidResourceName, null, desktop);
+            Icon = new EVRERENString("Icon", androidResourceName, null, desktop);
+            ID = new EVRERENString("ID", androidResourceName, null, desktop);
+            BundleId = new EVRERENString("BundleId", androidResourceName, null, desktop);
             // BundleId falls back to ID when it is empty, so ID must be created first.
             if(string.IsNullOrEmpty(BundleId.Get())) {
                 BundleId.Set(ID.Get());
             }
-            KeyWords = new RSAString("KeyWords", androidResourceName, name + ";", desktop);
-            IsPublished = new RSAString("IsPublished", androidResourceName, "false", desktop);
-            AdDroidAppId = new RSAString("AdDroidAppId", androidResourceName, "", desktop);
-            AdDroidInterId = new RSAString("AdDroidInterId", androidResourceName, "", desktop);
-            AdDroidBannerId = new RSAString("AdDroidBannerId", androidResourceName, "", desktop);
-            AdIOSAppId = new RSAString("AdIOSAppId", androidResourceName, "", desktop);
-            AdIOSInterId = new RSAString("AdIOSInterId", androidResourceName, "", desktop);
-            AdIOSBannerId = new RSAString("AdIOSBannerId", androidResourceName, "", desktop);
-            ClApiKey = new RSAString("ClApiKey", androidResourceName, "", desktop);
-            ClHsApiKey = new RSAString("ClHsApiKey", androidResourceName, "YOUR_CL_HS_API_KEY", desktop);
-            Emojis = new RSAString("Emojis", androidResourceName, "😄👍😊💪😁👏😍☝😅👌😎", desktop);
+            KeyWords = new EVRERENString("KeyWords", androidResourceName, name + ";", desktop);
+            IsPublished = new EVRERENString("IsPublished", androidResourceName, "false", desktop);
+            AdDroidAppId = new EVRERENString("AdDroidAppId", androidResourceName, "", desktop);
+            AdDroidInterId = new EVRERENString("AdDroidInterId", androidResourceName, "", desktop);
+            AdDroidBannerId = new EVRERENString("AdDroidBannerId", androidResourceName, "", desktop);
+            AdIOSAppId = new EVRERENString("AdIOSAppId", androidResourceName, "", desktop);
+            AdIOSInterId = new EVRERENString("AdIOSInterId", androidResourceName, "", desktop);
+            AdIOSBannerId = new EVRERENString("AdIOSBannerId", androidResourceName, "", desktop);
+            ClApiKey = new EVRERENString("ClApiKey", androidResourceName, "", desktop);
+            ClHsApiKey = new EVRERENString("ClHsApiKey", androidResourceName, "YOUR_CL_HS_API_KEY", desktop);
+            Emojis = new EVRERENString("Emojis", androidResourceName, "😄👍😊💪😁👏😍☝😅👌😎", desktop);
 
             // Removes ASCII letters, digits, spaces, hyphens, plus signs and line breaks from the
             // emoji list. Set is called again only when something was removed, and the cleaned
@@ -135,12 +134,12 @@ namespace BelveVex.Structure {
                 }
             };
 
-            RSSelect = new RSAString("RSSelect", androidResourceName, "false", desktop);
+            RSSelect = new EVRERENString("RSSelect", androidResourceName, "false", desktop);
 
             // One name entry per language. Name reads the L_DE entry, so it must stay in
             // Language.All.
             foreach (var item in Language.All) {
-                names.Add(item, new RSAString("NAME_" + item.ShortString, androidResourceName, null, desktop));
+                names.Add(item, new EVRERENString("NAME_" + item.ShortString, androidResourceName, null, desktop));
             }
         }
 
@@ -155,41 +154,41 @@ namespace BelveVex.Structure {
             }
         }
 
-        public RSAString ShortAppName { get; }   // name
-        public RSAString Plural { get; }
-        public RSAString HighscoreId { get; }
-        public RSAString AppleId { get; }
-        public RSAString BundleId { get; }
-        public RSAString GiphyKey { get; }
-        public RSAString AppName { get; }
+        public EVRERENString ShortAppName { get; }   // name
+        public EVRERENString Plural { get; }
+        public EVRERENString HighscoreId { get; }
+        public EVRERENString AppleId { get; }
+        public EVRERENString BundleId { get; }
+        public EVRERENString GiphyKey { get; }
+        public EVRERENString AppName { get; }
         public string Name {
             get {
                 // Can be null, because the per-language names default to null.
                 return names[Language.L_DE].Get();
             }
         }
-        public RSAString KeyWords { get; }
-        public RSAString AppColor { get; }
-        public RSAString Create { get; }
-        public RSAString DroidStatus { get; }
-        public RSAString IOSStatus { get; }
-        public RSAString Icon { get; }
-        public RSAString ID { get; }
-        public RSAString IsPublished { get; }
+        public EVRERENString KeyWords { get; }
+        public EVRERENString AppColor { get; }
+        public EVRERENString Create { get; }
+        public EVRERENString DroidStatus { get; }
+        public EVRERENString IOSStatus { get; }
+        public EVRERENString Icon { get; }
+        public EVRERENString ID { get; }
+        public EVRERENString IsPublished { get; }
 
-        public RSAString Emojis { get; }
+        public EVRERENString Emojis { get; }
 
-        public RSAString AdDroidAppId { get; }
-        public RSAString AdDroidInterId { get; }
-        public RSAString AdDroidBannerId { get; }
-        public RSAString AdIOSAppId { get; }
-        public RSAString AdIOSInterId { get; }
-        public RSAString AdIOSBannerId { get; }
-        public RSAString ClApiKey { get; }
-        public RSAString ClHsApiKey { get; }
+        public EVRERENString AdDroidAppId { get; }
+        public EVRERENString AdDroidInterId { get; }
+        public EVRERENString AdDroidBannerId { get; }
+        public EVRERENString AdIOSAppId { get; }
+        public EVRERENString AdIOSInterId { get; }
+        public EVRERENString AdIOSBannerId { get; }
+        public EVRERENString ClApiKey { get; }
+        public EVRERENString ClHsApiKey { get; }
 
-        public RSAInt VersionDroid { get; }
-        public RSAInt VersioniOS { get; }
+        public EVRERENInt VersionDroid { get; }
+        public EVRERENInt VersioniOS { get; }
 
         public static List<Module> AllModules {
             get {
@@ -205,7 +204,7 @@ namespace BelveVex.Structure {
                         if (s.EndsWith("config.txt")) {
                             // The constructor adds the module to allModules itself, so the result
                             // of new is not kept here.
-                            Module m = new Module(s);
+                            new Module(s);
                         }
                     }
                 }

@@ -101,18 +101,18 @@ namespace BelveVex.Tools
             // raised to at least 5 and the end capped at last. Rank 20 with last 50 gives 17..22
             // and fetches 5 rows from offset 17. Rank 60 gives 57..50, fetches nothing and returns
             // 57. There is no catch here, so service errors reach the caller.
-            int entryrank2 = entry.Rank;
-            int userRange = entryrank2 - 3;
+            int entryRank = entry.Rank;
+            int userRange = entryRank - 3;
             userRange = userRange < 5 ? 5 : userRange;
-            int userRangeTop = entryrank2 + 2;
+            int userRangeTop = entryRank + 2;
             userRangeTop = userRangeTop > last ? last : userRangeTop;
 
             List<CLSScoreboardEntry> entries = new List<CLSScoreboardEntry>();
             if (userRange < userRangeTop)
             {
                 CLSApiContext apic = await GetApiContext();
-                CLSScoreboard searchr = await apic.GetScoreboardResultsAsync(highscoreApiKey, userRange, userRangeTop - userRange);
-                entries.AddRange(searchr.Entries);
+                CLSScoreboard search = await apic.GetScoreboardResultsAsync(highscoreApiKey, userRange, userRangeTop - userRange);
+                entries.AddRange(search.Entries);
             }
             // Returns the larger bound, which is the window's end whenever a fetch happened.
             return (Math.Max(userRange, userRangeTop), entries);
@@ -125,12 +125,12 @@ namespace BelveVex.Tools
             {
                 CLSApiContext apic = await GetApiContext();
                 // A count of zero, including any failure, gives offset -1 below. An empty result
-                // makes entriest[0] throw, and the method returns null.
+                // makes entries[0] throw, and the method returns null.
                 int count = await GetEntriesCount(playerApiReference);
-                CLSScoreboard searcht = await apic.GetScoreboardResultsAsync(highscoreApiKey, count - 1, 1);
-                List<CLSScoreboardEntry> entriest = new List<CLSScoreboardEntry>(searcht.Entries);
+                CLSScoreboard search = await apic.GetScoreboardResultsAsync(highscoreApiKey, count - 1, 1);
+                List<CLSScoreboardEntry> entries = new List<CLSScoreboardEntry>(search.Entries);
 
-                return entriest[0];
+                return entries[0];
             }
             catch (Exception)
             {
@@ -143,10 +143,10 @@ namespace BelveVex.Tools
         {
             try
             {
-                CLSScoreboard apic = await GetUserHighscore(playerApiReference);
+                CLSScoreboard scoreboard = await GetUserHighscore(playerApiReference);
                 // Any failure ends in the catch and yields 0, including a null scoreboard from
                 // GetUserHighscore.
-                return apic.TotalEntries;
+                return scoreboard.TotalEntries;
             }
             catch (Exception)
             {

@@ -55,10 +55,10 @@ namespace BelveVex.Tools
                 // end marker on. Only the lines between are dropped and replaced by two newlines.
                 // Markers with the _forever suffix are different strings, so their sections are
                 // not touched.
-                string a = oldContent.Substring(0, oldContent.IndexOf(start) + start.Length);
-                string b = oldContent.Substring(oldContent.IndexOf(end));
+                string pre = oldContent.Substring(0, oldContent.IndexOf(start) + start.Length);
+                string post = oldContent.Substring(oldContent.IndexOf(end));
 
-                oldContent = a + "\n\n" + b;
+                oldContent = pre + "\n\n" + post;
 
                 OverwriteIfChanges(projectPath, oldContent);
                 return true;
@@ -101,8 +101,8 @@ namespace BelveVex.Tools
                 // pre ends with the start marker, and post starts at the first end marker after
                 // it. Both markers stay, and only the text between them is replaced.
                 string pre = file.Substring(0, file.IndexOf(start) + start.Length);
-                string post2 = file.Substring(file.IndexOf(start) + start.Length);
-                string post = post2.Substring(post2.IndexOf(end));
+                string afterStart = file.Substring(file.IndexOf(start) + start.Length);
+                string post = afterStart.Substring(afterStart.IndexOf(end));
 
                 string result = pre + with + post;
                 if (file == result)
@@ -172,7 +172,7 @@ namespace BelveVex.Tools
             }
         }
 
-        public static void SaveDictionary(System.Collections.Generic.IDictionary<string, string> d, string filename)
+        public static void SaveDictionary(IDictionary<string, string> d, string filename)
         {
             lock (_locker)
             {
@@ -187,7 +187,7 @@ namespace BelveVex.Tools
             }
         }
 
-        public static IDictionary<string, string> LoadDirectory(string input, bool isPath)
+        public static IDictionary<string, string> LoadDictionary(string input, bool isPath)
         {
             lock (_locker)
             {
@@ -195,7 +195,7 @@ namespace BelveVex.Tools
                     return null;
                 // Raw XML strings, but not file paths, have "1/0" and "1\0" replaced with "1.0"
                 // before parsing. Duplicate element names make ToDictionary throw.
-                return XElement.Parse(isPath ? File.ReadAllText(input) : input.Replace("1/0", "1.0").Replace("1\\0", "1.0")).Elements().ToDictionary(k => k.Name.ToString(), v => v.Value.ToString());
+                return XElement.Parse(isPath ? File.ReadAllText(input) : input.Replace("1/0", "1.0").Replace("1\\0", "1.0")).Elements().ToDictionary(k => k.Name.ToString(), v => v.Value);
             }
         }
     }

@@ -45,7 +45,7 @@ namespace BelveVex.Tools
                 {
                     // With isPath false, the filename argument is parsed as XML text and used as
                     // the cache key; such settings are kept in memory and never saved.
-                    d = EVRERENFiles.LoadDirectory(filename, isPath);
+                    d = EVRERENFiles.LoadDictionary(filename, isPath);
                     if (d == null)
                         d = new Dictionary<string, string>();
                     ds.Add(filename, d);
@@ -64,7 +64,7 @@ namespace BelveVex.Tools
                         d[Key] = value;
                     else
                         d.Add(Key, value);
-                    var tmp = this.value;
+                    var oldValue = this.value;
                     this.value = value;
                     // Creates the folder before saving. Each save writes the whole dictionary,
                     // including the other keys.
@@ -77,7 +77,7 @@ namespace BelveVex.Tools
                     // Compares with the last value set through this instance, which starts as
                     // null. The first Set of a non-null value therefore always raises the event,
                     // even if the file already held that value.
-                    if (NewValueSet != null && this.value != tmp)
+                    if (NewValueSet != null && this.value != oldValue)
                         NewValueSet?.Invoke(value);
                 }
             }

@@ -71,8 +71,8 @@ namespace BelveVex.Tools
                 // first element of the response's values array. An empty response makes Parse
                 // throw, so the method returns -1 and leaves the cache unchanged.
                 JObject resultObj = JObject.Parse(await WebRequests.GetWSResponse(URL + "/v1/statistics/" + uId, WebRequests.WS_METHOD_PUT, "Bearer " + token, jObject));
-                JArray resultValues2 = (JArray)resultObj.GetValue("values");
-                JObject resultValues = (JObject)resultValues2.First;
+                JArray valueList = (JArray)resultObj.GetValue("values");
+                JObject resultValues = (JObject)valueList.First;
                 long rank = (long)resultValues.GetValue("rank");
                 cacheRank = rank;
                 cacheRankValue = rankValue;
@@ -113,8 +113,8 @@ namespace BelveVex.Tools
             // rank.
             userId = (string)result.GetValue("_id");
 
-            JArray resultValues2 = (JArray)result.GetValue("values");
-            JObject resultValues = (JObject)resultValues2.First;
+            JArray valueList = (JArray)result.GetValue("values");
+            JObject resultValues = (JObject)valueList.First;
 
             return (userId, (long)resultValues.GetValue("rank"));
         }
@@ -127,10 +127,10 @@ namespace BelveVex.Tools
             EntryList data;
             data.entries = new List<HighscoreEntry>();
 
-            string dresult = await WebRequests.GetWSResponse(URL + "/v1/gtdleaderboard/" + rankKey + "/", WebRequests.WS_METHOD_POST, "Bearer " + token, jObject);
-            if (!string.IsNullOrEmpty(dresult))
+            string topResult = await WebRequests.GetWSResponse(URL + "/v1/gtdleaderboard/" + rankKey + "/", WebRequests.WS_METHOD_POST, "Bearer " + token, jObject);
+            if (!string.IsNullOrEmpty(topResult))
             {
-                JObject result = JObject.Parse(dresult);
+                JObject result = JObject.Parse(topResult);
                 // The first request fills in up to limit rows of the top list.
                 foreach (JObject o in (JArray)result.GetValue("data"))
                 {
@@ -140,10 +140,10 @@ namespace BelveVex.Tools
 
             // The second request returns the ranks just better and just worse than the player,
             // plus the player's own row. Only that row is flagged as the player's.
-            string result2 = await WebRequests.GetWSResponse(URL + "/v1/statistics/" + userId + "/section/" + rankKey, WebRequests.WS_METHOD_GET, "Bearer " + token);
-            if (!string.IsNullOrEmpty(result2))
+            string sectionResult = await WebRequests.GetWSResponse(URL + "/v1/statistics/" + userId + "/section/" + rankKey, WebRequests.WS_METHOD_GET, "Bearer " + token);
+            if (!string.IsNullOrEmpty(sectionResult))
             {
-                JObject result = JObject.Parse(result2);
+                JObject result = JObject.Parse(sectionResult);
 
                 JObject betterRanks = (JObject)result.GetValue("better_ranks");
                 // AddHighscoreEntry skips a row whose name and rank already appear, so rows found
@@ -195,11 +195,11 @@ namespace BelveVex.Tools
                     HttpResponseMessage response = await client.PostAsync(URL + "oauth/access_token", reqContent);
                     string result = await response.Content.ReadAsStringAsync();
 
-                    JObject result2 = JObject.Parse(result);
+                    JObject resultJson = JObject.Parse(result);
                     // expires_in is in seconds, so 3600 adds 3,600,000 ms to the current tick
                     // count.
-                    expiredTickMs = Environment.TickCount + (((int)result2.GetValue("expires_in")) * 1000);
-                    return (string)result2.GetValue("access_token");
+                    expiredTickMs = Environment.TickCount + (((int)resultJson.GetValue("expires_in")) * 1000);
+                    return (string)resultJson.GetValue("access_token");
                 }
 
             }

@@ -41,8 +41,7 @@ namespace BelveVex.Tools
                             {
                                 using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                                 {
-                                    string json = jObject.ToString();
-                                    streamWriter.Write(json);
+                                    streamWriter.Write(jObject.ToString());
                                     streamWriter.Flush();
                                     streamWriter.Close();
                                 }
