@@ -157,7 +157,7 @@ namespace LannoTia.Pages
                 return;
             }
 
-            Xamarin.Forms.Internals.EnumerableExtensions.ForEach(scoreboard.Entries.OrderBy(e2 => e2.Rank), entry => 
+            Xamarin.Forms.Internals.EnumerableExtensions.ForEach(scoreboard.Entries.OrderBy(e => e.Rank), entry => 
             {
                 list.Add(new HighscoreEntry(entry.Rank, (long)entry.Value, entry.Player.Name, entry.Player.PlayerApiReference == RSPrefs.PlayerApiReference.Get()));
             });

@@ -108,11 +108,10 @@ namespace LannoTia.Pages
                 {
                     if (value == true)
                     {
-                        string ret = Translator.Dic.PleaseWait;
                         StackLayout content = new StackLayout() { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
                         content.Children.Add(waitLabel);
                         content.Children.Add(new ActivityIndicator() { IsRunning = true, IsVisible = true, IsEnabled = true, Color = RSPrefs.mainColor, Margin = new Thickness(60, 10, 60, 10) });
-                        ShowPopupDialog(ret, content);
+                        ShowPopupDialog(Translator.Dic.PleaseWait, content);
                     }
                     else
                     {
@@ -283,10 +282,10 @@ namespace LannoTia.Pages
 
         public async Task<bool> ShowPremiumAd(Action btnCancelClick, Action btnOkClick, bool wait)
         {
-            int am = adCounter++ % 3;
+            int adIndex = adCounter++ % 3;
             string msg="";
             string img="";
-            switch(am)
+            switch(adIndex)
             {
                 case 0:
                     msg = Translator.Dic.Ad1;
@@ -325,7 +324,7 @@ namespace LannoTia.Pages
 
 
         }
-        public async Task<bool> ShowAd(Action btnCancelClick, Action btnOkClick, string btnOkClickTxt, string btnCancelClickTxt, bool wait = true, string gTxt = null, string title = null, string color = "#ffffff", ImageSource imageSource = null, string label = "", string subLabel = "")
+        public async Task<bool> ShowAd(Action btnCancelClick, Action btnOkClick, string btnOkClickTxt, string btnCancelClickTxt, bool wait = true, string giphyText = null, string title = null, string color = "#ffffff", ImageSource imageSource = null, string label = "", string subLabel = "")
         {
             if (RSPrefs.Exclusive.Get() || RSPrefs.Preview.Get())
                 return false;
@@ -348,14 +347,14 @@ namespace LannoTia.Pages
                 Text=title
             };
 
-            if (!string.IsNullOrEmpty(gTxt))
+            if (!string.IsNullOrEmpty(giphyText))
             {
                 content.Children.Add(new ScrollView()
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = 0,
-                    Content = new GiphyView() { AutoScale = true, Clickable = false, Value = gTxt, HorizontalOptions = LayoutOptions.FillAndExpand, FAText ="\uf164" }
+                    Content = new GiphyView() { AutoScale = true, Clickable = false, Value = giphyText, HorizontalOptions = LayoutOptions.FillAndExpand, FAText ="\uf164" }
                 });
                 content.Children.Add(titleLabel);
             }
@@ -379,28 +378,28 @@ namespace LannoTia.Pages
             }
 
             var tcs = new TaskCompletionSource<bool>();
-            Button cBtn = new Button { TextColor = Color.Black, IsEnabled = false };
-            cBtn.Released += (e, v) => { btnCancelClick(); PopupContentVisible = false; tcs.TrySetResult(false); };
-            cBtn.IsEnabled = RSPrefs.Debug;
-            content.Children.Add(cBtn);
-            var butBtn = new Button { Text = btnOkClickTxt,BackgroundColor=Color.FromHex("#689f38"),TextColor=Color.White };
-            butBtn.Released += (e, v) => { btnOkClick(); PopupContentVisible = false; tcs.TrySetResult(true); };
-            content.Children.Add(butBtn);
+            Button cancelBtn = new Button { TextColor = Color.Black, IsEnabled = false };
+            cancelBtn.Released += (e, v) => { btnCancelClick(); PopupContentVisible = false; tcs.TrySetResult(false); };
+            cancelBtn.IsEnabled = RSPrefs.Debug;
+            content.Children.Add(cancelBtn);
+            var okBtn = new Button { Text = btnOkClickTxt,BackgroundColor=Color.FromHex("#689f38"),TextColor=Color.White };
+            okBtn.Released += (e, v) => { btnOkClick(); PopupContentVisible = false; tcs.TrySetResult(true); };
+            content.Children.Add(okBtn);
             ShowPopupDialog(title, content, true);
             //show something for X sec
-            int s = wait ? 10 : 4;
+            int seconds = wait ? 10 : 4;
 
             bool WaitTimer()
             {
-                Device.BeginInvokeOnMainThread(() => cBtn.Text = Translator.Dic.PleaseWait + (s != 0 ? " " + s-- + "s" : ""));
-                if (s>0)
+                Device.BeginInvokeOnMainThread(() => cancelBtn.Text = Translator.Dic.PleaseWait + (seconds != 0 ? " " + seconds-- + "s" : ""));
+                if (seconds>0)
                    return true;
-                cBtn.IsEnabled = true;
+                cancelBtn.IsEnabled = true;
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    cBtn.Text = btnCancelClickTxt;
-                    cBtn.BackgroundColor = Config.MainColor;
-                    cBtn.TextColor = Color.White;
+                    cancelBtn.Text = btnCancelClickTxt;
+                    cancelBtn.BackgroundColor = Config.MainColor;
+                    cancelBtn.TextColor = Color.White;
                 });
                 return false;
             }

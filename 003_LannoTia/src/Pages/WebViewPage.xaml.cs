@@ -30,8 +30,8 @@ namespace LannoTia.Pages
             {
                 WaitIndicator.IsVisible = true;
                 Tools.Log.Trace("trace: " + n + "," + s);
-                string tmpSource = Uri.UnescapeDataString(s.Url);
-                if ((!Tools.StringTools.IsSimilar(source, tmpSource) && openModus == OPEN_FIRST_INTERN)
+                string target = Uri.UnescapeDataString(s.Url);
+                if ((!Tools.StringTools.IsSimilar(source, target) && openModus == OPEN_FIRST_INTERN)
                     || (openModus == OPEN_SAMEDOMAIN && !(Uri.TryCreate(s.Url, UriKind.Absolute, out Uri to) && Uri.TryCreate(source, UriKind.Absolute, out Uri from) && to.Host == from.Host)))
                 {
                     OpenExtern(s.Url);

@@ -20,8 +20,7 @@ namespace LannoTia.Tools
 			var green = (int)(color.G * 255);
 			var blue = (int)(color.B * 255);
 			var alpha = (int)(color.A * 255);
-			var hex = $"#{alpha:X2}{red:X2}{green:X2}{blue:X2}";
-			return hex;
+			return $"#{alpha:X2}{red:X2}{green:X2}{blue:X2}";
 		}
 
 		

@@ -64,58 +64,58 @@ namespace LannoTia.Views
 			}
 			set {
 				type = value;
-				string c = "";
+				string glyph = "";
 				switch (value) {
 					case TYPE_INFO:
-						c = Tools.FAChars.info;
+						glyph = Tools.FAChars.info;
 						break;
 					case TYPE_FACEBOOK:
-						c = Tools.FAChars.users;
+						glyph = Tools.FAChars.users;
 						break;
 					case TYPE_INSTAGRAM:
-						c = Tools.FAChars.camera_retro;
+						glyph = Tools.FAChars.camera_retro;
 						break;
 					case TYPE_GOOGLE:
-						c = Tools.FAChars.globe;
+						glyph = Tools.FAChars.globe;
 						break;
 					case TYPE_GOOGLE_IMAGE:
-						c = Tools.FAChars.image;
+						glyph = Tools.FAChars.image;
 						break;
 					case TYPE_GOOGLE_NEWS:
-						c = Tools.FAChars.newspaper_o;
+						glyph = Tools.FAChars.newspaper_o;
 						break;
 					case TYPE_TWITTER:
-						c = Tools.FAChars.twitter;
+						glyph = Tools.FAChars.twitter;
 						break;
 					case TYPE_WIKI:
-						c = Tools.FAChars.book_reader;
+						glyph = Tools.FAChars.book_reader;
 						break;
 					case TYPE_COPYRIGHT:
-						c = Tools.FAChars.copyright;
+						glyph = Tools.FAChars.copyright;
 						break;
 					case TYPE_URL:
-						c = Tools.FAChars.globe;
+						glyph = Tools.FAChars.globe;
 						break;
 					case TYPE_DETAIL_PAGE:
-						c = Tools.FAChars.lightbulb_o;
+						glyph = Tools.FAChars.lightbulb_o;
 						FAExtern.IsVisible = true;
 						FAExtern.IsEnabled = true;
 						break;
 					case TYPE_AMAZON:
-						c = Tools.FAChars.shopping_cart;
+						glyph = Tools.FAChars.shopping_cart;
 						FAExtern.IsVisible = true;
 						FAExtern.IsEnabled = true;
 						break;
 					case TYPE_YOUTUBE:
-						c = Tools.FAChars.tv_retro;
+						glyph = Tools.FAChars.tv_retro;
 						FAExtern.IsVisible = true;
 						FAExtern.IsEnabled = true;
 						break;
 					default:
-						c = Tools.FAChars.question;
+						glyph = Tools.FAChars.question;
 						break;
 				}
-				FALabel.Text = c;
+				FALabel.Text = glyph;
 			}
 		}
 		private int type = TYPE_INFO;
@@ -211,11 +211,11 @@ namespace LannoTia.Views
 
 			if (type == TYPE_AMAZON)
 			{
-				var affiliat = (bool)RSPrefs.AmazonAffiliateConfiremd ||
+				var affiliateConfirmed = (bool)RSPrefs.AmazonAffiliateConfiremd ||
 						!(await cp.DisplayAlert("Affiliate Link. ",
 						"If you buy through this link, we will get a commission from Amazon. For you, the price does not change.", "close", "OK, dont show again. :)"));
 
-				if (affiliat)
+				if (affiliateConfirmed)
 				{
 					RSPrefs.AmazonAffiliateConfiremd.Set(true);
 					await Browser.OpenAsync(url);

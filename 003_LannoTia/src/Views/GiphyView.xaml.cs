@@ -218,9 +218,9 @@ namespace LannoTia.Views
             try
             {
               var scale = Application.Current.MainPage.Width - 40;
-              var f = ((float)Height / (float)Width) * (float)scale;
-              this.HeightRequest = f;
-              this.MinimumHeightRequest = f;
+              var height = ((float)Height / (float)Width) * (float)scale;
+              this.HeightRequest = height;
+              this.MinimumHeightRequest = height;
             }
             catch (Exception)
             {
@@ -272,10 +272,10 @@ namespace LannoTia.Views
         try
         {
           var words = searchWords?.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-          var k = RSPrefs.GetLong("GIFFY" + searchWords, 1);
-          var i = k % words.Length;
-          RSPrefs.SetValue("GIFFY" + searchWords, k + 1);
-          searchWord = words[i];
+          var count = RSPrefs.GetLong("GIFFY" + searchWords, 1);
+          var index = count % words.Length;
+          RSPrefs.SetValue("GIFFY" + searchWords, count + 1);
+          searchWord = words[index];
           InitBySearchWord(searchWord);
         }
         catch (Exception ex)
@@ -304,17 +304,17 @@ namespace LannoTia.Views
       var start = (searchWord.Length <= 5 ? "  " : "") + (searchWord.Length < 7 ? "  " : "");
       BubbleText.Text = start + searchWord.ToUpper() + "!" + start;
       var key = "GIFFY" + searchWord;
-      var k = RSPrefs.GetLong(key, -1L);
+      var offset = RSPrefs.GetLong(key, -1L);
       var max = RSPrefs.GetLong(key + "Max", -1);
-      if (max <= 1 || k >= max)
+      if (max <= 1 || offset >= max)
       {
-        k = 0;
+        offset = 0;
       }
 
-      RSPrefs.SetValue(key, k + 1);
+      RSPrefs.SetValue(key, offset + 1);
       var res = await HttpTool.getStringFromUrl(
           (Environment.GetEnvironmentVariable("GIPHY_API_URL") ?? "http://api.giphy.com/v1/gifs/search") + "?q=" + HttpUtility.UrlEncode(searchWord) +
-          "&api_key=YOUR_GIPHY_API_KEY&limit=1&lang=" + RSPrefs.CurrentLanguage.Get() + "&offset=" + k.ToString() + "&rating=g");
+          "&api_key=YOUR_GIPHY_API_KEY&limit=1&lang=" + RSPrefs.CurrentLanguage.Get() + "&offset=" + offset.ToString() + "&rating=g");
 
       if (res == null)
       {
@@ -333,8 +333,8 @@ namespace LannoTia.Views
       try
       {
         var json = JObject.Parse(res);
-        var lJson = (JArray)json.SelectToken("data");
-        if (lJson.Count == 0)
+        var data = (JArray)json.SelectToken("data");
+        if (data.Count == 0)
         {
           Log.Trace("No valid Giphy response. (No Connection?)");
           Error?.Invoke();
@@ -342,15 +342,15 @@ namespace LannoTia.Views
           return;
         }
 
-        var j = (JObject)lJson.First;
-        var id = (string)j.SelectToken("id");
-        var fixedWidth = (JObject)((JObject)j.SelectToken("images")).SelectToken("fixed_width");
+        var gif = (JObject)data.First;
+        var id = (string)gif.SelectToken("id");
+        var fixedWidth = (JObject)gif.SelectToken("images").SelectToken("fixed_width");
         Width = (long)fixedWidth.GetValue("width");
         Height = (long)fixedWidth.GetValue("height");
         InitById(id);
 
-        var pag = (JObject)json.SelectToken("pagination");
-        var count = (long)pag.GetValue("total_count");
+        var pagination = (JObject)json.SelectToken("pagination");
+        var count = (long)pagination.GetValue("total_count");
         if (count > 100)
         {
           count = count / 10;
