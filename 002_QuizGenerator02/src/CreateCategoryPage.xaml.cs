@@ -166,9 +166,7 @@ namespace QuizGenerator02
 
                    // Multiplying the weight by -1 sorts heaviest first. With weights 50, 80 and 20
                    // and maxSize 2, the two entries of weight 80 and 50 are kept.
-                   var zw = ResultsEntities.OrderBy(e => e.getWeight() * -1L).ToList();
-
-                    ResultsEntities = zw.GetRange(0, maxSize);
+                   ResultsEntities = ResultsEntities.OrderBy(e => e.getWeight() * -1L).ToList().GetRange(0, maxSize);
                 }
             }
             // A category with fewer than four entries is skipped without writing a file or giving
@@ -250,7 +248,7 @@ namespace QuizGenerator02
                 }
                 if (id != null && id != "-1")
                 {
-                    var e = await AdResourceElementById(ResourceEntity, id, withWikipediaImage, blurImage);
+                    var e = await AddResourceElementById(ResourceEntity, id, withWikipediaImage, blurImage);
                     if (e != null)
                     {
                         AddLog(id +  " " + e.Label +" (" + e.Description + ")" + split, true);
@@ -268,7 +266,7 @@ namespace QuizGenerator02
             RefreshCount();
             Log("Alle Elemente geladen!");
         }
-        private async Task<Entity> AdResourceElementById(List<Entity> EntityList, string id, bool withWikipediaImage = false, bool blurImage = false)
+        private async Task<Entity> AddResourceElementById(List<Entity> EntityList, string id, bool withWikipediaImage = false, bool blurImage = false)
         {
             // This block runs on a thread-pool thread. That is why UI output below goes through
             // Log and RefreshCount, which marshal to the main thread.

@@ -132,7 +132,7 @@ namespace QuizGenerator02
 
                         id = await WikiDataTools.IdByName(id.Replace("_", " "), Config.MainLanguage);
                     }
-                    AdResourceElementById(ResourceEntity, id);
+                    AddResourceElementById(ResourceEntity, id);
                 }
             }
         }
@@ -293,12 +293,12 @@ namespace QuizGenerator02
             {
                 // Pass 0 merges the seeds into allPropsResource, and pass 1 merges the results
                 // into allPropsResult.
-                List<Entity> tempEntityList = ResultsEntity;
+                List<Entity> entities = ResultsEntity;
                 if (j == 0)
                 {
-                    tempEntityList = ResourceEntity;
+                    entities = ResourceEntity;
                 }
-                foreach (Entity entity in tempEntityList)
+                foreach (Entity entity in entities)
                 {
                     if (entity.IsEnabaled)
                     {
@@ -458,10 +458,10 @@ namespace QuizGenerator02
         private async void AdElementByName(String text)
         {
             String id = await WikiDataTools.IdByName(text, Config.MainLanguage);
-            AdResourceElementById(ResourceEntity, id);
+            AddResourceElementById(ResourceEntity, id);
         }
 
-        private async void AdResourceElementById(List<Entity> EntityList, String id)
+        private async void AddResourceElementById(List<Entity> EntityList, String id)
         {
             var entity = Entity.getEntity(id);
             var item = new ConfigItemView();

@@ -118,8 +118,8 @@ namespace QuizGenerator02.Pages
                 }),
                 (Translator.Dic.BuyNow, async()=>
                 {
-                    var a=await Purchase.BuyPurchase();
-                    await ShowInfoDialog((RSPrefs.Purchased.Get()?Translator.Dic.ThankYou:Translator.Dic.NotPurchased), a.UserMesssage, new List<(string, Action)>(){
+                    var result=await Purchase.BuyPurchase();
+                    await ShowInfoDialog((RSPrefs.Purchased.Get()?Translator.Dic.ThankYou:Translator.Dic.NotPurchased), result.UserMesssage, new List<(string, Action)>(){
                         (Translator.Dic.OK, ()=>
                         {
                             return;
@@ -309,8 +309,8 @@ namespace QuizGenerator02.Pages
             // The counter is static, so the hint cycle carries over between pages and levels.
             // Modulo 9 gives 0 to 8, so the 9 and default branches are reached only by 4 and 6;
             // for example counts 4 and 6 both show Preview_10.
-            int ai2 = previewCount++ % 9;
-            switch (ai2)
+            int hint = previewCount++ % 9;
+            switch (hint)
             {
                 case 0:
                     ShowPreviewText(Translator.Dic.Preview_01);
@@ -654,18 +654,18 @@ namespace QuizGenerator02.Pages
 
         void OptimizeFrame(Entity entity)
         {
-            bool s = entity != null && entity.Image != null;
+            bool hasImage = entity != null && entity.Image != null;
 
             // Both branches give 0.5 stars, so the question row keeps the same height whether an
             // image exists or not.
-            MainGrid.RowDefinitions[2].Height = new GridLength(s ? 0.5 : 0.5, GridUnitType.Star);
+            MainGrid.RowDefinitions[2].Height = new GridLength(hasImage ? 0.5 : 0.5, GridUnitType.Star);
 
             // With an image, the label moves to the bottom so the picture sits above it; without
             // one, the label fills the row.
-            MainQuestionView.QUestionLabel.VerticalOptions = s ? LayoutOptions.End : LayoutOptions.FillAndExpand;
+            MainQuestionView.QUestionLabel.VerticalOptions = hasImage ? LayoutOptions.End : LayoutOptions.FillAndExpand;
 
-            MainQuestionView.rsImageView.IsVisible = s;
-            MainQuestionView.rsImageView.Image = s ? entity.Image : "";
+            MainQuestionView.rsImageView.IsVisible = hasImage;
+            MainQuestionView.rsImageView.Image = hasImage ? entity.Image : "";
 
         }
     }

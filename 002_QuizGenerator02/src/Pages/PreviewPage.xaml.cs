@@ -47,26 +47,26 @@ namespace QuizGenerator02.Pages
                     this.BackgroundColor = Config.MainColor;
                     // True only on stage 3; stage 4 reuses the same branch with rotation and
                     // different sizing.
-                    bool b = pCount == 3;
+                    bool imageStage = pCount == 3;
                     this.CatPreview.IsVisible = false;
                     this.ImagePreview.IsVisible = true;
                     this.TextPreview.IsVisible = false;
 
-                    List<Entity> Entities = new List<Entity>();
+                    List<Entity> allEntities = new List<Entity>();
                     foreach (Category cat in categories)
                     {
-                        Entities.AddRange(cat.Entities);
+                        allEntities.AddRange(cat.Entities);
                     }
-                    List<Entity> entities = Entities.OrderBy(e => e.getWeight()).ToList();
+                    List<Entity> entities = allEntities.OrderBy(e => e.getWeight()).ToList();
 
-                    if(b)
+                    if(imageStage)
                     {
-                        int q = 0;
+                        int questionCount = 0;
                         foreach (Level level in Level.AllLevels)
                         {
-                            q += level.Questions.Count;
+                            questionCount += level.Questions.Count;
                         }
-                        ShowPreviewText(Level.AllLevels.Count + " " + Translator.Dic.Levels + "! " + q + " " + Translator.Dic.Questions + "!");
+                        ShowPreviewText(Level.AllLevels.Count + " " + Translator.Dic.Levels + "! " + questionCount + " " + Translator.Dic.Questions + "!");
                     }
                     else
                     {
@@ -88,10 +88,10 @@ namespace QuizGenerator02.Pages
                     {
                         // With fewer than l non-human entities, humans are allowed back in so the
                         // grid can still be filled.
-                        entities = Entities.OrderBy(e => e.getWeight()).ToList();
+                        entities = allEntities.OrderBy(e => e.getWeight()).ToList();
                     }
 
-                    if (b)
+                    if (imageStage)
                     {
                         if (entities.Count > l)
                         {
@@ -103,16 +103,16 @@ namespace QuizGenerator02.Pages
                     {
 
 
-                        List<Entity> tents = new List<Entity>();
+                        List<Entity> rotated = new List<Entity>();
                         for (int i = 0; i < l; i++)
                         {
                             // Starts at index l so the rotated stage shows a different run of
                             // entities than the stage before it; the modulo wraps around, so with
                             // 20 entities index (32 + 5) % 20 = 17. An empty list makes this
                             // modulo throw.
-                            tents.Add(entities[(l + i) % entities.Count]);
+                            rotated.Add(entities[(l + i) % entities.Count]);
                         }
-                        entities = tents;
+                        entities = rotated;
 
 
                     }
@@ -123,7 +123,7 @@ namespace QuizGenerator02.Pages
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         ColumnSpacing = 0,
                         RowSpacing = 0,
-                        HeightRequest = App.Current.MainPage.Height - (b ? 100 : -250),
+                        HeightRequest = App.Current.MainPage.Height - (imageStage ? 100 : -250),
                         Padding = 0,
                         Margin = 0
                     };
@@ -143,8 +143,8 @@ namespace QuizGenerator02.Pages
                     // the previous one.
                     this.ImagePreview.Children.Add(grid);
 
-                    int xx = 0;
-                    int yy = 0;
+                    int column = 0;
+                    int row = 0;
 
                     foreach (Entity ent in entities)
                     {
@@ -154,23 +154,23 @@ namespace QuizGenerator02.Pages
                             VerticalOptions = LayoutOptions.FillAndExpand,
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                             WidthRequest = App.Current.MainPage.Width / x,
-                            HeightRequest = (App.Current.MainPage.Height - (b ? 100 : 0)) / y,
+                            HeightRequest = (App.Current.MainPage.Height - (imageStage ? 100 : 0)) / y,
                             Fill = true
                         };
-                        if(!b)
+                        if(!imageStage)
                         {
                             // The rotation is not awaited, so the images are laid out first and
                             // then turn by -90 degrees over 250 ms.
                             iView.RotateTo(-90, 250);
                         }
-                        grid.Children.Add(iView, xx, yy);
+                        grid.Children.Add(iView, column, row);
                         // Fills row by row: after x images the column wraps to 0 and the row
                         // advances.
-                        xx++;
-                        if (xx == x)
+                        column++;
+                        if (column == x)
                         {
-                            xx = 0;
-                            yy++;
+                            column = 0;
+                            row++;
                         }
                     }
 

@@ -52,13 +52,13 @@ namespace QuizGenerator02.Pages
         private async void ClickLanguage()
         {
             setLanguage = true;
-            List<string> ss = new List<string>();
+            List<string> descriptions = new List<string>();
 
-            foreach (var v in BelveVex.Tools.Language.All)
+            foreach (var language in BelveVex.Tools.Language.All)
             {
-                ss.Add(v.Description);
+                descriptions.Add(language.Description);
             }
-            string action = await DisplayActionSheet(Translator.Dic.Language, Translator.Dic.Cancel, null, ss.ToArray());
+            string action = await DisplayActionSheet(Translator.Dic.Language, Translator.Dic.Cancel, null, descriptions.ToArray());
             // Cancel or a tap outside the sheet returns text that matches no language. Duplicate
             // descriptions are ignored as well, because only exactly one match is applied.
             var languages = BelveVex.Tools.Language.All.Where(c => c.Description == action);
@@ -114,8 +114,8 @@ namespace QuizGenerator02.Pages
             // A null text counts as 0. "ab" gives n = 2, and the hint reads "1 …". Three or more
             // characters clear the hint.
             var n = (YourName.Text?.Length ?? 0);
-            var b = n > 2;
-            NameHint.Text = b ? "" : ((3 - n) + " " + Translator.Dic.CharsAreStillNeeded);
+            var enough = n > 2;
+            NameHint.Text = enough ? "" : ((3 - n) + " " + Translator.Dic.CharsAreStillNeeded);
         }
     }
 }

@@ -115,14 +115,14 @@ namespace QuizGenerator02.Pages {
 				b.Released += async (a, c) => {
 					// An empty or null result means the dialog was cancelled, so nothing is
 					// stored.
-					string s = await p.ShowChooseDialog(title, posValues, Translator.Dic.Cancel);
+					string chosen = await p.ShowChooseDialog(title, posValues, Translator.Dic.Cancel);
 					p.PopupContentVisible = false;
-					if (!string.IsNullOrEmpty(s)) {
-						((RSString)value).Set(s);
+					if (!string.IsNullOrEmpty(chosen)) {
+						((RSString)value).Set(chosen);
 						// The chosen key must exist in posValues, or this lookup throws after the
 						// preference has already been set.
-						b.Text = posValues[s];
-						action(s);
+						b.Text = posValues[chosen];
+						action(chosen);
 						await p.DisplayAlert(Translator.Dic.Info, Translator.Dic.YouHaveToRestart, Translator.Dic.OK);
 					}
 				};

@@ -174,12 +174,12 @@ namespace QuizGenerator02.Pages
                 bool succ = LannoTia.Pages.HighscorePage.SetList();
 
 
-                 var hp = new HighscorePage();
+                 var highscorePage = new HighscorePage();
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     if(succ)
-                    Application.Current.MainPage.Navigation.PushAsync(hp, true);
+                    Application.Current.MainPage.Navigation.PushAsync(highscorePage, true);
                     else DisplayAlert(Translator.Dic.WeAreSorry, "", Translator.Dic.OK);
                 });
             };
@@ -252,11 +252,11 @@ namespace QuizGenerator02.Pages
                     // Each preview tap opens the next category, from the first again after the
                     // last. prevCount grows with every tap and is reset only by InitPrev or by the
                     // bottom-bar tap.
-                    var t = Category.AllCategories[prevCount++ % Category.AllCategories.Count];
-                    var cp2 = new CategoriesPage(t);
+                    var category = Category.AllCategories[prevCount++ % Category.AllCategories.Count];
+                    var categoriesPage = new CategoriesPage(category);
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        Application.Current.MainPage.Navigation.PushAsync(cp2, true);
+                        Application.Current.MainPage.Navigation.PushAsync(categoriesPage, true);
                     });
                     return;
                 }
@@ -311,11 +311,11 @@ namespace QuizGenerator02.Pages
                         {
                             try
                             {
-                                int w = 0;
+                                int questionCount = 0;
                                 foreach (var level in Level.AllLevels)
-                                    w += level.Questions.Count;
+                                    questionCount += level.Questions.Count;
 
-                                ShowPreviewText($"{Level.AllLevels.Count.ToString()} {Translator.Dic.Levels}! {w.ToString()} {Translator.Dic.Questions}!");
+                                ShowPreviewText($"{Level.AllLevels.Count.ToString()} {Translator.Dic.Levels}! {questionCount.ToString()} {Translator.Dic.Questions}!");
                             }
                             catch (Exception e)
                             {
@@ -497,10 +497,10 @@ namespace QuizGenerator02.Pages
         private void GradientFrameCarousel_Released()
         {
             var cat = Structure.Category.AllCategories[_currentIndex];
-            var cp = new CategoriesPage(cat);
+            var categoriesPage = new CategoriesPage(cat);
             Device.BeginInvokeOnMainThread(() =>
             {
-                Application.Current.MainPage.Navigation.PushAsync(cp, true);
+                Application.Current.MainPage.Navigation.PushAsync(categoriesPage, true);
             });
         }
 

@@ -118,15 +118,15 @@ namespace QuizGenerator02.QuizStructure
                     {
                         // Falls back to wrong-answer entities when no right-answer entity has an
                         // image; the result stays null if none has one.
-                        foreach (var e in Questions)
+                        foreach (var question in Questions)
                         {
-                            foreach (var i_ in e.WrongAnswerEntities)
+                            foreach (var entity in question.WrongAnswerEntities)
                             {
                                 if (previewImageSource != null)
                                 {
                                     break;
                                 }
-                                SetImage(i_);
+                                SetImage(entity);
                             }
                         }
                     }
@@ -217,11 +217,11 @@ namespace QuizGenerator02.QuizStructure
         {
             AllLevels = new List<Level>();
 
-            var o = JArray.Parse(jTxt);
+            var levelsJson = JArray.Parse(jTxt);
 
-            foreach (JObject l in o)
+            foreach (JObject levelJson in levelsJson)
             {
-                AllLevels.Add(await Level.GetLevel(l));
+                AllLevels.Add(await Level.GetLevel(levelJson));
             }
         }
 
@@ -356,22 +356,22 @@ namespace QuizGenerator02.QuizStructure
                 list.AddRange(set.Questions);
             }
 
-            var dic0 = new Dictionary<Question.QuestionType, List<Question>>();
+            var byType = new Dictionary<Question.QuestionType, List<Question>>();
 
             foreach (Question q in list)
             {
-                if (dic0.ContainsKey(q.Type))
+                if (byType.ContainsKey(q.Type))
                 {
-                    dic0[q.Type].Add(q);
+                    byType[q.Type].Add(q);
                 }
                 else
                 {
-                    dic0.Add(q.Type, new List<Question>() { q });
+                    byType.Add(q.Type, new List<Question>() { q });
                 }
             }
-            var dic = dic0.Select(kv => kv.Value).ToList();
+            var typeLists = byType.Select(kv => kv.Value).ToList();
 
-            Questions = Shuffle.ShuffleStartDiverse(dic, true);
+            Questions = Shuffle.ShuffleStartDiverse(typeLists, true);
 
 
             if ((bool)RSPrefs.Preview)
@@ -481,10 +481,10 @@ namespace QuizGenerator02.QuizStructure
             // A type string matching no enum name leaves qType at its default, mixed.
             level.Nr = (int)j.GetValue("nr");
             level.questionTime = (int)j.GetValue("qtime");
-            string typeS = (string)j.GetValue("type");
+            string typeName = (string)j.GetValue("type");
             foreach (QType type in Enum.GetValues(typeof(QType)))
             {
-                if (type.ToString() == typeS.ToString())
+                if (type.ToString() == typeName)
                 {
                     level.qType = type;
                 }
@@ -514,8 +514,8 @@ namespace QuizGenerator02.QuizStructure
                 qs.Add(q.ToJObject());
             }
             j.Add("qs", qs);
-            j.Add("name", (string)Name);
-            j.Add("nr", (long)Nr);
+            j.Add("name", Name);
+            j.Add("nr", Nr);
             j.Add("type", qType.ToString());
             j.Add("qtime", questionTime);
             return j;

@@ -95,7 +95,7 @@ namespace QuizGenerator02.QuizStructure
                 // Collects the properties that have exactly one value on at least one quizzable
                 // entity, skipping excluded entities, properties in Questionable and those in
                 // NotQuestionableList.
-                var grploProp = new List<Propertie>();
+                var singleValueProps = new List<Propertie>();
                 foreach (var ent in cat.Entities)
                 {
                     if (Config.NoQuizEntities.Contains(ent.Id))
@@ -108,22 +108,22 @@ namespace QuizGenerator02.QuizStructure
                         {
                             continue;
                         }
-                        if (kv.Value.Count == 1 && !grploProp.Contains(kv.Key) && !Config.NotQuestionableList.Contains(kv.Key.Id))
+                        if (kv.Value.Count == 1 && !singleValueProps.Contains(kv.Key) && !Config.NotQuestionableList.Contains(kv.Key.Id))
                         {
-                            grploProp.Add(kv.Key);
+                            singleValueProps.Add(kv.Key);
                         }
                     }
                 }
 
 
                 var PartLevels = new List<List<Level>>();
-                foreach (var prop in grploProp)
+                foreach (var prop in singleValueProps)
                 {
                     if (Config.withGroupsIds.Contains(prop.Id))
                     {
                         // Groups entities by their single value for this property, so each key
                         // holds the entities sharing that value.
-                        var s = new Dictionary<Value, List<Entity>>();
+                        var groups = new Dictionary<Value, List<Entity>>();
                         foreach (var ent in cat.Entities)
                         {
                             if (Config.NoQuizEntities.Contains(ent.Id))
@@ -132,61 +132,60 @@ namespace QuizGenerator02.QuizStructure
                             }
                             if (ent.CLAIMS.ContainsKey(prop) && ent.CLAIMS[prop].Count == 1)
                             {
-                                if (s.ContainsKey(ent.CLAIMS[prop][0]))
+                                if (groups.ContainsKey(ent.CLAIMS[prop][0]))
                                 {
-                                    s[ent.CLAIMS[prop][0]].Add(ent);
+                                    groups[ent.CLAIMS[prop][0]].Add(ent);
                                 }
                                 else
                                 {
-                                    s.Add(ent.CLAIMS[prop][0], new List<Entity>() { ent });
+                                    groups.Add(ent.CLAIMS[prop][0], new List<Entity>() { ent });
                                 }
                             }
                         }
                         var pLevels = new List<List<Level>>();
                         int maxCount = 0;
-                        foreach (var s_ in s)
+                        foreach (var group in groups)
                         {
-                            if (s_.Value.Count > maxCount)
+                            if (group.Value.Count > maxCount)
                             {
-                                maxCount = s_.Value.Count;
+                                maxCount = group.Value.Count;
                             }
                         }
-                        foreach (var s_ in s)
+                        foreach (var group in groups)
                         {
                             // Only groups of two or more are used, and the largest group is
                             // dropped unless it is the only one. Sizes 5, 3, 1 keep just the group
                             // of 3; a single group of 4 is kept.
-                            if (s_.Value.Count > 1 && (s_.Value.Count < maxCount || s.Count == 1))
+                            if (group.Value.Count > 1 && (group.Value.Count < maxCount || groups.Count == 1))
                             {
                                 var levels0 = new List<Level>();
-                                var questionsI = ToQuestions(QuestionSet.GetImageQuestionSets(s_.Value, false));
-                                var questionsG = ToQuestions(QuestionSet.GetPropertieQuestionSet(s_.Value, false, prop));
+                                var questionsI = ToQuestions(QuestionSet.GetImageQuestionSets(group.Value, false));
+                                var questionsG = ToQuestions(QuestionSet.GetPropertieQuestionSet(group.Value, false, prop));
                                 // Property and image questions for the group are interleaved so
                                 // neither kind comes in one long run.
                                 var qs = Shuffle.ShuffleEvenly(new List<List<Question>>() { questionsG, questionsI });
                                 if (qs.Count != 0)
                                 {
-                                    GenerateLevelFromQuestion(ref levels0, qs, prop.Label + " " + s_.Key, Level.QType.groupSpecial, 1.5, 10);
+                                    GenerateLevelFromQuestion(ref levels0, qs, prop.Label + " " + group.Key, Level.QType.groupSpecial, 1.5, 10);
                                     pLevels.Add(levels0);
                                 }
                             }
                         }
-                        var tmp = Shuffle.ShuffleStartDiverse(pLevels);
-                        PartLevels.Add(tmp);
+                        PartLevels.Add(Shuffle.ShuffleStartDiverse(pLevels));
                     }
                 }
-                // The result is appended to PartLevels after being built from it; only grpLevels_
+                // The result is appended to PartLevels after being built from it; only groupLevels
                 // is stored for the category.
-                var grpLevels_ = Shuffle.ShuffleStartDiverse(PartLevels);
-                PartLevels.Add(grpLevels_);
+                var groupLevels = Shuffle.ShuffleStartDiverse(PartLevels);
+                PartLevels.Add(groupLevels);
 
-                var questions_ = ToQuestions(QuestionSet.GetPropertieQuestionSet(cat, false));
-                var questionsS_ = Shuffle.ShuffleEvenly(new List<List<Question>>() { questions_, questions });
-                var stdLevels_ = new List<Level>();
-                GenerateLevelFromQuestion(ref stdLevels_, questionsS_, TranslatorLibrary.Translator.Dic.Random, Level.QType.mixed, 1.25, 4);
+                var propertyQuestions = ToQuestions(QuestionSet.GetPropertieQuestionSet(cat, false));
+                var mixedQuestions = Shuffle.ShuffleEvenly(new List<List<Question>>() { propertyQuestions, questions });
+                var stdLevels = new List<Level>();
+                GenerateLevelFromQuestion(ref stdLevels, mixedQuestions, TranslatorLibrary.Translator.Dic.Random, Level.QType.mixed, 1.25, 4);
 
                 var PrpSeparatedLevel = new Dictionary<Propertie, List<Question>>();
-                foreach (Question q in questions_)
+                foreach (Question q in propertyQuestions)
                 {
                     if (PrpSeparatedLevel.ContainsKey(q.Prop))
                     {
@@ -210,7 +209,7 @@ namespace QuizGenerator02.QuizStructure
                 }
 
 
-                var propertyLevels_ = Shuffle.ShuffleStartDiverse(propertyLevels);
+                var shuffledPropertyLevels = Shuffle.ShuffleStartDiverse(propertyLevels);
                 var entityLevels = new List<Level>();
                 foreach (Entity e in cat.Entities)
                 {
@@ -220,16 +219,16 @@ namespace QuizGenerator02.QuizStructure
                 }
                 entityLevels.Sort((a, b) => a.Difficulty - b.Difficulty);
 
-                stdLevels_.Sort((a, b) => a.Difficulty - b.Difficulty);
+                stdLevels.Sort((a, b) => a.Difficulty - b.Difficulty);
 
-                AllStdLevels.Add(cat, stdLevels_);
-                AllGroupLevels.Add(cat, grpLevels_);
-                AllPropsLevels.Add(cat, propertyLevels_);
+                AllStdLevels.Add(cat, stdLevels);
+                AllGroupLevels.Add(cat, groupLevels);
+                AllPropsLevels.Add(cat, shuffledPropertyLevels);
                 AllEntityLevels.Add(cat, entityLevels);
             }
 
             List<Level> output = new List<Level>();
-            int c = 0;
+            int rotation = 0;
             bool hasMore;
             int emptyPasses = 0;
             do
@@ -238,12 +237,12 @@ namespace QuizGenerator02.QuizStructure
                 foreach (var cat in Category.AllCategories)
                 {
                     var levelList = new List<Level>();
-                    // c increases across categories as well as rounds, so each category's slot
-                    // moves on one step per visit. Slots 0, 3 and 5 take image levels, giving
-                    // image levels three turns in seven.
-                    int add = c++ % 7;
+                    // rotation increases across categories as well as rounds, so each category's
+                    // slot moves on one step per visit. Slots 0, 3 and 5 take image levels,
+                    // giving image levels three turns in seven.
+                    int slot = rotation++ % 7;
 
-                    switch (add)
+                    switch (slot)
                     {
                         case 0:
                             levelList = AllImageLevels.ContainsKey(cat) ? AllImageLevels[cat] : null;

@@ -71,40 +71,39 @@ namespace QuizGenerator02.QuizStructure
         /// Rebuilds a question from the JSON written by ToJObject; "d", "t", "r" and "w" are
         /// expected, while "p" and "v" are optional.
         /// </summary>
-        public static async Task<Question> GetQuestion(JObject jO)
+        public static async Task<Question> GetQuestion(JObject json)
         {
             Question q = new Question();
             // Difficult is taken as saved, not recomputed from weights.
-            q.Difficult = (long)jO.GetValue("d");
+            q.Difficult = (long)json.GetValue("d");
 
-            string t = (string)jO.GetValue("t");
+            string typeName = (string)json.GetValue("t");
             // The type name is matched case-insensitively against every enum member; if nothing
             // matches, Type keeps its default, the first member EntityToProps.
-            foreach (QuestionType subOption in System.Enum.GetValues(typeof(QuestionType)))
+            foreach (QuestionType type in System.Enum.GetValues(typeof(QuestionType)))
             {
-                if (subOption.ToString().ToLower() == t.ToLower())
-                    q.Type = subOption;
+                if (type.ToString().ToLower() == typeName.ToLower())
+                    q.Type = type;
             }
 
-            if (jO.ContainsKey("p"))
-                q.Prop = await Propertie.GetPropertie((string)jO.GetValue("p"));
-            q.RightAnswerEntity = Entity.getEntity((string)jO.GetValue("r"));
-            foreach (JToken jt in (JArray)jO.GetValue("w"))
+            if (json.ContainsKey("p"))
+                q.Prop = await Propertie.GetPropertie((string)json.GetValue("p"));
+            q.RightAnswerEntity = Entity.getEntity((string)json.GetValue("r"));
+            foreach (JToken wrongId in (JArray)json.GetValue("w"))
             {
-                q.WrongAnswerEntities.Add(Entity.getEntity(jt.ToString()));
+                q.WrongAnswerEntities.Add(Entity.getEntity(wrongId.ToString()));
             }
-            if (jO.ContainsKey("v"))
+            if (json.ContainsKey("v"))
             {
-                JArray ja = (JArray)jO.GetValue("v");
+                JArray valueLists = (JArray)json.GetValue("v");
                 // Each inner array holds the value ids of one wrong answer, kept in order.
                 q.Values = new List<List<Value>>();
-                foreach (JToken jtI in ja)
+                foreach (JToken valueList in valueLists)
                 {
                     List<Value> values = new List<Value>();
-                    JArray jaI = (JArray)jtI;
-                    foreach (JToken jtII in jaI)
+                    foreach (JToken valueId in (JArray)valueList)
                     {
-                        values.Add(await Value.GetValue((string)jtII));
+                        values.Add(await Value.GetValue((string)valueId));
                     }
                     q.Values.Add(values);
                 }
@@ -218,35 +217,35 @@ namespace QuizGenerator02.QuizStructure
 
         public JObject ToJObject()
         {
-            JObject jO = new Newtonsoft.Json.Linq.JObject();
-            jO.Add("d", Difficult);
-            jO.Add("t", Type.ToString());
+            JObject json = new JObject();
+            json.Add("d", Difficult);
+            json.Add("t", Type.ToString());
             if (Prop != null)
-                jO.Add("p", Prop.Id);
+                json.Add("p", Prop.Id);
             // RightAnswerEntity must be set; unlike Prop and Values it is written without a null
             // check.
-            jO.Add("r", RightAnswerEntity.Id);
-            JArray jaWrong = new JArray();
+            json.Add("r", RightAnswerEntity.Id);
+            JArray wrongIds = new JArray();
             foreach (Entity e in WrongAnswerEntities)
             {
-                jaWrong.Add(e.Id);
+                wrongIds.Add(e.Id);
             }
-            jO.Add("w", jaWrong);
+            json.Add("w", wrongIds);
             if (Values != null)
             {
-                JArray jas = new JArray();
+                JArray valueLists = new JArray();
                 foreach (List<Value> subList in Values)
                 {
-                    JArray jaI = new JArray();
+                    JArray valueIds = new JArray();
                     foreach (Value v in subList)
                     {
-                        jaI.Add(v.Id);
+                        valueIds.Add(v.Id);
                     }
-                    jas.Add(jaI);
+                    valueLists.Add(valueIds);
                 }
-                jO.Add("v", jas);
+                json.Add("v", valueLists);
             }
-            return jO;
+            return json;
         }
 
         public override string ToString()

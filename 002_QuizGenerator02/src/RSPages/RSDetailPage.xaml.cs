@@ -122,8 +122,8 @@ namespace QuizGenerator02.RSPages
                     // The unescaped URL is compared with the URL of the last chosen button; a
                     // navigation that is not similar to it is sent to the system browser and
                     // cancelled here, so links followed inside a page leave the embedded view.
-                    string u = Uri.UnescapeDataString(s.Url);
-                    if (!StringTools.IsSimilar(source, u))
+                    string target = Uri.UnescapeDataString(s.Url);
+                    if (!StringTools.IsSimilar(source, target))
                     {
                         try
                         {
@@ -139,11 +139,11 @@ namespace QuizGenerator02.RSPages
                     string url = s.Url;
                     URLLabel.Text = url.Substring(url.IndexOf('.') + 1);
 
-                    string u = Uri.UnescapeDataString(url);
+                    string target = Uri.UnescapeDataString(url);
                     // If the embedded view still ends up on an unrelated address, it is pointed
                     // back at the current button's URL. This assumes a web button was chosen
                     // first, because currentAb is set only in ClickWebViewButton.
-                    if (!StringTools.IsSimilar(source, u))
+                    if (!StringTools.IsSimilar(source, target))
                     {
                         wv.Source = new UrlWebViewSource() { Url = currentAb.GetUrl() };
                     }
@@ -229,13 +229,13 @@ namespace QuizGenerator02.RSPages
             {
                 sb.Append("<br><b>" + kv.Key.GetLabel() + "</b><br>");
 
-                foreach (Value valu in kv.Value)
+                foreach (Value claimValue in kv.Value)
                 {
-                    sb.Append("&nbsp;&nbsp;&nbsp;" + valu.GetLabel() + "<br>");
-                    string temp = valu.GetDescription(false, true);
-                    if (!string.IsNullOrEmpty(temp))
+                    sb.Append("&nbsp;&nbsp;&nbsp;" + claimValue.GetLabel() + "<br>");
+                    string description = claimValue.GetDescription(false, true);
+                    if (!string.IsNullOrEmpty(description))
                     {
-                        sb.Append("<i><small>&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + temp + "</small></i><br>");
+                        sb.Append("<i><small>&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + description + "</small></i><br>");
                     }
                 }
             }

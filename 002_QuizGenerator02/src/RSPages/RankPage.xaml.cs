@@ -115,30 +115,30 @@ namespace QuizGenerator02.RSPages
 
 			// Star widths are relative, so a fraction like 3 of 10 ranks gives columns of 0.3 and
 			// 0.7.
-			float percent1 = (float)QuizGenerator02.Structure.Rank.CurrentRank / (float)QuizGenerator02.Structure.Rank.MaxRank;
-			if (percent1 != oldRankPercent)
+			float rankPercent = (float)QuizGenerator02.Structure.Rank.CurrentRank / (float)QuizGenerator02.Structure.Rank.MaxRank;
+			if (rankPercent != oldRankPercent)
 			{
-				oldRankPercent = percent1;
-				RankGrid.ColumnDefinitions[0].Width = new GridLength(percent1, GridUnitType.Star);
-				RankGrid.ColumnDefinitions[1].Width = new GridLength(1 - percent1, GridUnitType.Star); ;
+				oldRankPercent = rankPercent;
+				RankGrid.ColumnDefinitions[0].Width = new GridLength(rankPercent, GridUnitType.Star);
+				RankGrid.ColumnDefinitions[1].Width = new GridLength(1 - rankPercent, GridUnitType.Star); ;
 			}
-			float percent2 = (float)QuizGenerator02.Structure.Rank.CurrentLevel / (float)QuizGenerator02.Structure.Rank.MaxLevel;
-			if (percent2 != oldLevelPercent)
+			float levelPercent = (float)QuizGenerator02.Structure.Rank.CurrentLevel / (float)QuizGenerator02.Structure.Rank.MaxLevel;
+			if (levelPercent != oldLevelPercent)
 			{
-				LevelGrid.ColumnDefinitions[0].Width = new GridLength(percent2, GridUnitType.Star);
-				LevelGrid.ColumnDefinitions[1].Width = new GridLength(1 - percent2, GridUnitType.Star); ;
+				LevelGrid.ColumnDefinitions[0].Width = new GridLength(levelPercent, GridUnitType.Star);
+				LevelGrid.ColumnDefinitions[1].Width = new GridLength(1 - levelPercent, GridUnitType.Star); ;
 			}
-			float percent3 = (float)QuizGenerator02.Structure.Rank.CurrentPoints / (float)QuizGenerator02.Structure.Rank.MaxPoints;
-			if (oldPointPercent != percent3)
+			float pointPercent = (float)QuizGenerator02.Structure.Rank.CurrentPoints / (float)QuizGenerator02.Structure.Rank.MaxPoints;
+			if (oldPointPercent != pointPercent)
 			{
 				// The middle column is the share still needed to reach the next level, e.g.
 				// current 40, next 60, max 200 gives 0.2, 0.1 and 0.7 for the three columns.
-				float percent4 = (float)(QuizGenerator02.Structure.Rank.NextLevelPoints - QuizGenerator02.Structure.Rank.CurrentPoints) / (float)QuizGenerator02.Structure.Rank.MaxPoints;
-				PointGrid.ColumnDefinitions[0].Width = new GridLength(percent3, GridUnitType.Star);
-				PointGrid.ColumnDefinitions[1].Width = new GridLength(percent4, GridUnitType.Star);
+				float nextLevelPercent = (float)(QuizGenerator02.Structure.Rank.NextLevelPoints - QuizGenerator02.Structure.Rank.CurrentPoints) / (float)QuizGenerator02.Structure.Rank.MaxPoints;
+				PointGrid.ColumnDefinitions[0].Width = new GridLength(pointPercent, GridUnitType.Star);
+				PointGrid.ColumnDefinitions[1].Width = new GridLength(nextLevelPercent, GridUnitType.Star);
 				// The third column takes what is left so the three star widths add up to 1.
-				PointGrid.ColumnDefinitions[2].Width = new GridLength(1 - percent3 - percent4, GridUnitType.Star);
-				oldPointPercent = percent3;
+				PointGrid.ColumnDefinitions[2].Width = new GridLength(1 - pointPercent - nextLevelPercent, GridUnitType.Star);
+				oldPointPercent = pointPercent;
 			}
 			// Restores the rank title after each appearance, whichever view was shown before.
 			Title = title;

@@ -31,7 +31,7 @@ namespace QuizGenerator02.Structure
         /// Read and incremented on every initCategory call, including calls that return early, so
         /// each call hands out the next CategoryNr.
         /// </summary>
-        private static int categroyCount = 0;
+        private static int categoryCount = 0;
         /// <summary>
         /// Loaded on first use of ImageThemeSource and kept for all instances.
         /// </summary>
@@ -195,9 +195,9 @@ namespace QuizGenerator02.Structure
 
                 }
 
-                foreach (Entity e2 in entities)
+                foreach (Entity entity in entities)
                 {
-                    e2.Cat = this;
+                    entity.Cat = this;
                 }
             }
             get => entities;
@@ -239,7 +239,7 @@ namespace QuizGenerator02.Structure
                 IsHuman = true;
             }
             bool showS = RSPrefs.ShowSmiley.Get() && IsHuman;
-            CategoryNr = categroyCount++;
+            CategoryNr = categoryCount++;
             createTime = createtime;
             Timer t = new Timer(true);
             t.Start();

@@ -239,9 +239,7 @@ namespace QuizGenerator02.Structure
 
                 if (lang == Language.L_EN || lang == Config.MainLanguage)
                 {
-                    string l = (string)label.Value;
-
-                    LABELS[lang] = l;
+                    LABELS[lang] = (string)label.Value;
 
                     if (lang == Config.MainLanguage)
                         break;
@@ -254,9 +252,7 @@ namespace QuizGenerator02.Structure
                 Language lang = Language.getLangByString(desc.Key);
                 if (lang == Config.MainLanguage || lang == Language.L_EN)
                 {
-                    string l = (string)desc.Value;
-
-                    DESCRIPTIONS[lang] = l;
+                    DESCRIPTIONS[lang] = (string)desc.Value;
 
                     if (lang == Config.MainLanguage)
                         break;
@@ -268,9 +264,7 @@ namespace QuizGenerator02.Structure
                 Language lang = Language.getLangByString(link.Key);
                 if (lang == Config.MainLanguage || lang == Language.L_EN)
                 {
-                    string l = (string)link.Value;
-
-                    WIKILINKS[lang] = l;
+                    WIKILINKS[lang] = (string)link.Value;
 
                     if (lang == Config.MainLanguage)
                         break;
@@ -284,12 +278,10 @@ namespace QuizGenerator02.Structure
                     Language lang = Language.getLangByString(alias.Key);
                     if (lang == Config.MainLanguage || lang == Language.L_EN)
                     {
-                        JArray s = (JArray)alias.Value;
                         List<string> aliasList = new List<string>();
-                        foreach (var p in s)
+                        foreach (var aliasName in (JArray)alias.Value)
                         {
-                            string r = (string)p;
-                            aliasList.Add(r);
+                            aliasList.Add((string)aliasName);
                         }
 
                         ALIASES[lang] = aliasList;
@@ -304,19 +296,18 @@ namespace QuizGenerator02.Structure
             {
                 JObject jClaims = (JObject)jObject.GetValue("claims");
 
-                foreach (var p in jClaims)
+                foreach (var claim in jClaims)
                 {
-                    string propertieId = p.Key;
-                    JArray ja = (JArray)p.Value;
+                    string propertieId = claim.Key;
+                    JArray valueIds = (JArray)claim.Value;
 
                     List<Value> values = new List<Value>();
 
-                    foreach (var jarr in ja)
+                    foreach (var valueId in valueIds)
                     {                        
                         // A null type is passed because the stored form keeps only value ids and
                         // not their data types.
-                        Value v = await Value.GetValue((string)jarr, null);
-                        values.Add(v);
+                        values.Add(await Value.GetValue((string)valueId, null));
                     }
 
                     Propertie propertie = await Propertie.GetPropertie(propertieId);
@@ -478,19 +469,19 @@ namespace QuizGenerator02.Structure
                                 // The first snak that resolves sets the property for the whole
                                 // group. If the lookup returns null, the snak is skipped and the
                                 // next one tries again.
-                                foreach (var mainJsek in claim)
+                                foreach (var statement in claim)
                                 {
                                     try
                                     {
-                                        JObject mainsnak = (JObject)mainJsek.SelectToken("mainsnak");
+                                        JObject mainsnak = (JObject)statement.SelectToken("mainsnak");
 
-                                        string pString = (string)mainsnak.SelectToken("property");
+                                        string propertyId = (string)mainsnak.SelectToken("property");
 
-                                        Log.Trace(pString);
+                                        Log.Trace(propertyId);
 
                                         if (propertie == null)
                                         {
-                                            propertie = await Propertie.GetPropertie(pString);
+                                            propertie = await Propertie.GetPropertie(propertyId);
 
                                             if (propertie == null)
                                                 continue;
@@ -501,7 +492,7 @@ namespace QuizGenerator02.Structure
                                         // taken, and a later matching file overwrites an earlier
                                         // one. Spaces become underscores before URL encoding,
                                         // matching how Commons file names are written.
-                                        if (pString == "P18")
+                                        if (propertyId == "P18")
                                         {
                                             string img = (string)((JObject)mainsnak.GetValue("datavalue")).GetValue("value");
 
@@ -518,15 +509,15 @@ namespace QuizGenerator02.Structure
 
                                         bool skip = false;
 
-                                        string p_label = propertie.GetLabel(true);
+                                        string propertyLabel = propertie.GetLabel(true);
 
                                         // This is a case-insensitive substring match against the
                                         // English property label. Entries like " id" and "iso "
                                         // depend on their spaces, for example " id" matches "VIAF
                                         // ID" but not "idea".
-                                        foreach (var s in withoutClaim)
+                                        foreach (var excluded in withoutClaim)
                                         {
-                                            if (p_label.ToLower().Contains(s))
+                                            if (propertyLabel.ToLower().Contains(excluded))
                                             {
                                                 skip = true; break;
                                             }
@@ -534,14 +525,14 @@ namespace QuizGenerator02.Structure
 
                                         // Properties whose English label is only digits are
                                         // dropped as facts.
-                                        if (StringTools.IsDigitsOnly(p_label, true))
+                                        if (StringTools.IsDigitsOnly(propertyLabel, true))
                                         {
                                             skip = true;
                                         }
 
                                         if (skip)
                                         {
-                                            Log.Trace("dont use: " + p_label);
+                                            Log.Trace("dont use: " + propertyLabel);
                                             continue;
                                         }
 
@@ -611,9 +602,9 @@ namespace QuizGenerator02.Structure
                     }
                     Succ = true;
                 }
-                catch (Exception exeption)
+                catch (Exception exception)
                 {
-                    Log.Trace(exeption.StackTrace);
+                    Log.Trace(exception.StackTrace);
 
                     if (!LABELS.ContainsKey(Language.L_EN))
                         LABELS.Add(Language.L_EN, Id);
@@ -625,9 +616,9 @@ namespace QuizGenerator02.Structure
             {
                 // An element that is already loaded only replays its stored claims to
                 // LoadPropertie listeners. It does not fetch again.
-                foreach (var b in CLAIMS)
+                foreach (var claim in CLAIMS)
                 {
-                    LoadPropertie?.Invoke(b.Key, b.Value);
+                    LoadPropertie?.Invoke(claim.Key, claim.Value);
                 }
             }
             Log.Trace("Init Data! Succ: " + Succ + "; " + this.ToString());
@@ -812,53 +803,53 @@ namespace QuizGenerator02.Structure
         /// </summary>
         public string GetAliases(int limit = int.MaxValue)
         {
-            List<string> s = new List<string>();
+            List<string> aliases = new List<string>();
 
             if (ALIASES.ContainsKey(Config.MainLanguage) && Config.MainLanguage != Language.L_EN)
             {
-                s.AddRange(ALIASES[Config.MainLanguage]);
+                aliases.AddRange(ALIASES[Config.MainLanguage]);
             }
 
             if (ALIASES.ContainsKey(Language.L_EN))
             {
-                foreach (string s2 in ALIASES[Language.L_EN])
+                foreach (string alias in ALIASES[Language.L_EN])
                 {
-                    if (!s.Contains(s2, StringComparer.OrdinalIgnoreCase))
+                    if (!aliases.Contains(alias, StringComparer.OrdinalIgnoreCase))
                     {
-                        s.Add(s2);
+                        aliases.Add(alias);
                     }
                 }
             }
 
-            if (s == null)
+            if (aliases == null)
                 return "";
 
             List<string> compare = new List<string>();
             List<string> usedAlias = new List<string>();
 
-            foreach (string s2 in s)
+            foreach (string alias in aliases)
             {
-                if (!compare.Contains(simple(s2)) && !simple(Label).Contains(simple(s2)))
+                if (!compare.Contains(simple(alias)) && !simple(Label).Contains(simple(alias)))
                 {
-                    usedAlias.Add(s2);
-                    compare.Add(this.simple(s2));
+                    usedAlias.Add(alias);
+                    compare.Add(this.simple(alias));
 
                     if (usedAlias.Count >= limit)
                         break;
                 }
             }
 
-            string erg = "";
-            foreach (string s2 in usedAlias)
+            string result = "";
+            foreach (string alias in usedAlias)
             {
-                if (erg != "")
-                    erg += "\n";
+                if (result != "")
+                    result += "\n";
 
-                erg += s2;
+                result += alias;
             }
 
 
-            return erg;
+            return result;
         }
         /// <summary>
         /// This is a loose comparison key: lower case, cut at '(', punctuation and spaces removed,
@@ -882,21 +873,21 @@ namespace QuizGenerator02.Structure
 
         public override string ToString()
         {
-            string ret = "";
+            string claims = "";
 
             foreach (Propertie p in CLAIMS.Keys)
             {
-                string s2 = "";
+                string values = "";
                 foreach (Value v in CLAIMS[p])
                 {
-                    s2 += "'" + v.ToString() + "'; ";
+                    values += "'" + v.ToString() + "'; ";
                 }
-                ret += p + " = " + s2 + "\n";
+                claims += p + " = " + values + "\n";
             }
 
             return
                 "id: " + Id + " label:" + GetLabel() + "; description; " + GetDescription() +
-                "\nClaims:" + ret;
+                "\nClaims:" + claims;
         }
 
         /// <summary>

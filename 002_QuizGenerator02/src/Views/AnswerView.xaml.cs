@@ -253,20 +253,20 @@ namespace QuizGenerator02.Views
                     {
                         rightAnswerFrame = RSIVDFrame;
                     }
-                    double w = 0;
+                    double offsetX = 0;
                     // Wrong pick in the same column as the correct one: the correct frame moves
                     // sideways into the freed column. Example: Width 400 gives -195 for B/D and
                     // 195 for A/C; in other cases it moves only vertically.
                     if (rightAnswerView == RSIVB && view == RSIVD || rightAnswerView == RSIVD && view == RSIVB)
                     {
-                        w = Width / -2 + 5;
+                        offsetX = Width / -2 + 5;
                     }
                     else if (rightAnswerView == RSIVA && view == RSIVC || rightAnswerView == RSIVC && view == RSIVA)
                     {
-                        w = Width / 2 - 5;
+                        offsetX = Width / 2 - 5;
                     }
                     Task.Delay(300).ContinueWith(async (b)=>{
-                        await rightAnswerFrame.TranslateTo(w, (rightAnswerView == RSIVC|| rightAnswerView == RSIVD )?-Height / 2 + 7:0, 500, Easing.CubicInOut);
+                        await rightAnswerFrame.TranslateTo(offsetX, (rightAnswerView == RSIVC|| rightAnswerView == RSIVD )?-Height / 2 + 7:0, 500, Easing.CubicInOut);
                     });
                 }
 
@@ -439,43 +439,43 @@ namespace QuizGenerator02.Views
                 {
                     // Text mode allows fewer than four answers; buttons beyond the count are reset
                     // but get no entity.
-                    int l = answers.Count;
+                    int count = answers.Count;
                     for(int i = 0; i < 4; i++)
                     {
                         AnswerButton view = i==0? EPVA : i == 1 ? EPVB:i==2? EPVC:EPVD;
-                        Entity a = l > i ?answers[i]:null;
+                        Entity answer = count > i ?answers[i]:null;
                         view.Reset();
-                        if (a != null && a == rightAnswer)
+                        if (answer != null && answer == rightAnswer)
                         {
                             rightAnswerView = view;
                         }
                         if (answerPropertie == null)
                         {
-                            if (a != null)
+                            if (answer != null)
                             {
-                                view.ElementEntity = a;
+                                view.ElementEntity = answer;
                             }
                             view.ShowImage = image;
                         }
                         else
                         {
-                            if (a != null && a.CLAIMS.ContainsKey(answerPropertie))
+                            if (answer != null && answer.CLAIMS.ContainsKey(answerPropertie))
                             {
-                                List<Value> lv = a.CLAIMS[answerPropertie];
-                                String s = Value.NiceString(lv, " & ", false);
-                                String d = Value.NiceString(lv, " & ", true);
+                                List<Value> values = answer.CLAIMS[answerPropertie];
+                                String text = Value.NiceString(values, " & ", false);
+                                String description = Value.NiceString(values, " & ", true);
                                 // When the plain text already contains the description, this
                                 // button shows no subtitle.
-                                bool withDescription = showDescription && !s.ToLower().Contains(d.ToLower());
+                                bool withDescription = showDescription && !text.ToLower().Contains(description.ToLower());
 
-                                if (lv.Count == 1 && withDescription)
+                                if (values.Count == 1 && withDescription)
                                 {
-                                    view.MainLabelText=(s);
-                                    view.SubLabelText=(d);
+                                    view.MainLabelText=(text);
+                                    view.SubLabelText=(description);
                                 }
                                 else
                                 {
-                                    view.MainLabelText=(s);
+                                    view.MainLabelText=(text);
                                     view.SubLabelText=("");
                                 }
                                 

@@ -21,26 +21,26 @@ namespace QuizGenerator02.Views
 			if (cat.SecondE == null) MainRsImageView2.IsVisible = false;
 			else MainRsImageView2.Image = "QuizData.Data.img" + cat.SecondE.Id + ".jpg";		
 
-			var page2 = new Pages.CategoriesPage(cat);
+			var categoriesPage = new Pages.CategoriesPage(cat);
 			MainButton.Released += (s, e) =>
 			{
-				if(enabled) Navigation.PushAsync(page2, false);
+				if(enabled) Navigation.PushAsync(categoriesPage, false);
 				else page.ShowAd(()=>{}, ()=>{}, Translator.Dic.OnlyAvailableInExclusiveMode, Translator.Dic.OK, false, null, null, "#ffffff", null, "", "");
 			};
 			MainButton.Pressed += (s, e) => { if (enabled) Animations.ClickAnimation(MainGrid); };
 
 			double size = DeviceDisplay.MainDisplayInfo.Width;
-			double size2 = DeviceDisplay.MainDisplayInfo.Height;
-			size = size < size2 ? size : size2;
-			double s2 = size / DeviceDisplay.MainDisplayInfo.Density / 4;
-			MainAbsoluteLayout.HeightRequest = s2;
-			MainAbsoluteLayout.MinimumHeightRequest= s2;
-			MainRsImageView.HeightRequest = s2;
-			MainRsImageView.MinimumHeightRequest = s2;
-			MainRsImageView2.HeightRequest = s2;
-			MainRsImageView2.MinimumHeightRequest = s2;
-			MainGrid.MinimumHeightRequest = s2;
-			MainGrid.HeightRequest = s2;
+			double height = DeviceDisplay.MainDisplayInfo.Height;
+			size = size < height ? size : height;
+			double tileSize = size / DeviceDisplay.MainDisplayInfo.Density / 4;
+			MainAbsoluteLayout.HeightRequest = tileSize;
+			MainAbsoluteLayout.MinimumHeightRequest= tileSize;
+			MainRsImageView.HeightRequest = tileSize;
+			MainRsImageView.MinimumHeightRequest = tileSize;
+			MainRsImageView2.HeightRequest = tileSize;
+			MainRsImageView2.MinimumHeightRequest = tileSize;
+			MainGrid.MinimumHeightRequest = tileSize;
+			MainGrid.HeightRequest = tileSize;
 			NameLabel.Text = cat.Name + " (" + cat.Entities.Count + ")" + (enabled ? "" : "\n" + Translator.Dic.ExclusiveOnly);
 			if (!enabled) MainGrid.BackgroundColor = Color.LightGray;
 

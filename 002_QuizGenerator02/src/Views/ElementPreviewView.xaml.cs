@@ -84,9 +84,9 @@ namespace QuizGenerator02.Views
             }
 
             double min = DeviceDisplay.MainDisplayInfo.Width;
-            double min2 = DeviceDisplay.MainDisplayInfo.Height;
+            double height = DeviceDisplay.MainDisplayInfo.Height;
 
-            min = min < min2 ? min : min2;
+            min = min < height ? min : height;
 
             // Pixels are divided by density to get device-independent units, then quartered:
             // 1080x1920 at density 3 gives 1080 / 3 / 4 = 90.
