@@ -48,7 +48,7 @@ namespace QuizGenerator02.Tools
                                     string txt = reader.ReadToEnd();
                                     if (resourceName.EndsWith("config.txt"))
                                     {
-                                        Module mod = new Module(txt, false, "#ff0000", resourceName.Replace("config.txt", "Icon.png"));
+                                        new Module(txt, false, "#ff0000", resourceName.Replace("config.txt", "Icon.png"));
                                     }
                                     else if (resourceName.EndsWith("quiz.json"))
                                     {

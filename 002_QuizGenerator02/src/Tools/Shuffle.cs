@@ -5,12 +5,12 @@ using LannoTia.Tools;
 namespace QuizGenerator02.Tools
 {
 	/// <summary>
-	/// Shuffle.
+	/// Mixes several lists of items into one list.
 	/// </summary>
 	class Shuffle
 	{
 		/// <summary>
-		/// Test this instance.
+		/// Logs the interleaved order of six sample groups.
 		/// </summary>
 		public static void Test()
 		{
@@ -36,10 +36,8 @@ namespace QuizGenerator02.Tools
 		}
 
 		/// <summary>
-		/// Shuffles the star diverse.
+		/// Takes one item from each list in turn, so the result starts with every list once.
 		/// </summary>
-		/// <returns>The star diverse.</returns>
-		/// <param name="input">Input.</param>
 		public static List<T> ShuffleStartDiverse<T>(List<List<T>> input, bool shuffle = true)
 		{
 			List<List<T>> lists = new List<List<T>>();
@@ -47,9 +45,9 @@ namespace QuizGenerator02.Tools
 			{
 				Random rng = new Random();
 
-				foreach (List<T> ta in input)
+				foreach (List<T> list in input)
 				{
-					lists.Add(ta.OrderBy(a => rng.Next()).ToList());
+					lists.Add(list.OrderBy(a => rng.Next()).ToList());
 				}
 			}
 			else
@@ -66,12 +64,12 @@ namespace QuizGenerator02.Tools
 			do
 			{
 				count = listEvenly.Count();
-				foreach (List<T> l in lists)
+				foreach (List<T> list in lists)
 				{
-					if (l.Count > 0)
+					if (list.Count > 0)
 					{
-						T item = l[0];
-						l.Remove(item);
+						T item = list[0];
+						list.Remove(item);
 						listEvenly.Add(item);
 					}
 				}
@@ -81,11 +79,8 @@ namespace QuizGenerator02.Tools
 		}
 
         /// <summary>
-        /// Shuffles the evenly.
+        /// Spreads the items of the shorter lists evenly through the longest one.
         /// </summary>
-        /// <returns>The evenly.</returns>
-        /// <param name="lists">Lists.</param>
-        /// <typeparam name="T">The 1st type parameter.</typeparam>
 		public static List<T> ShuffleEvenly<T>(List<List<T>> lists, bool shuffle = true)
 		{
 			List<List<T>> shuffledList = new List<List<T>>();
@@ -93,9 +88,9 @@ namespace QuizGenerator02.Tools
 			if (shuffle)
 			{
 				Random rng = new Random();
-                foreach (List<T> L in lists)
+                foreach (List<T> list in lists)
                 {
-                    shuffledList.Add(L.OrderBy(a => rng.Next()).ToList());
+                    shuffledList.Add(list.OrderBy(a => rng.Next()).ToList());
                 }
 			}
 			else
@@ -145,15 +140,15 @@ namespace QuizGenerator02.Tools
 				int newLength = shortList.Count + 1;
 				// Spaces the short list into equal gaps, e.g. 10 long items and 2 short ones give
 				// an interval of 3.33, inserts at 3 and 7.
-				float inserIntervall = (float)longList.Count / newLength;
+				float insertInterval = (float)longList.Count / newLength;
 
-				float insertIndex = inserIntervall;
+				float insertIndex = insertInterval;
 				foreach (T item in shortList)
 				{
 					longList.Insert((int)insertIndex, item);
 					// The extra 1 skips over the item just inserted, which shifted the rest one
 					// place right.
-					insertIndex += inserIntervall + 1;
+					insertIndex += insertInterval + 1;
 				}
 			}
 

@@ -10,14 +10,13 @@ using Xamarin.Forms;
 namespace QuizGenerator02.Tools
 {
     /// <summary>
-    /// Update highscore.
+    /// Keeps the player's points and rank in step with the ZennoTec scoreboard.
     /// </summary>
     public static class UpdateHighscore
     {
         /// <summary>
-        /// Update
+        /// Returns false when the scoreboard cannot be read.
         /// </summary>
-        /// <returns>The update.</returns>
         public async static Task<bool> Update()
         {
             try
@@ -26,10 +25,10 @@ namespace QuizGenerator02.Tools
                 // reference and key are kept for all later calls.
                 if (string.IsNullOrEmpty(RSPrefs.PlayerKey.Get()))
                 {
-                    ZennoTec.API.CLSPlayer regplayer = await (await CLHighscore.GetApiContext()).RegisterPlayerAsync();
-                    string apiRef = regplayer.PlayerApiReference;
-                    string playerKey = regplayer.PlayerKey;
-                    string userName = regplayer.Name;
+                    ZennoTec.API.CLSPlayer newPlayer = await (await CLHighscore.GetApiContext()).RegisterPlayerAsync();
+                    string apiRef = newPlayer.PlayerApiReference;
+                    string playerKey = newPlayer.PlayerKey;
+                    string userName = newPlayer.Name;
 
                     RSPrefs.PlayerApiReference.Set(apiRef, false);
                     RSPrefs.PlayerKey.Set(playerKey, false);

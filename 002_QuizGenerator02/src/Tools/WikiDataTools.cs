@@ -16,8 +16,6 @@ namespace QuizGenerator02.Tools
         /// <summary>
         /// Url for Json.
         /// </summary>
-        /// <returns>The by identifier.</returns>
-        /// <param name="id">Identifier.</param>
         public static string JsonById(string id)
         {
             return $"{URL}/wiki/Special:EntityData/{id}.json";
@@ -26,9 +24,6 @@ namespace QuizGenerator02.Tools
         /// <summary>
         /// Id By name.
         /// </summary>
-        /// <returns>The by name.</returns>
-        /// <param name="name">Name.</param>
-        /// <param name="lang">Lang.</param>
         public async static Task<string> IdByName(string name, Language lang)
         {
             return await IdByName(name, lang.ShortString);
@@ -37,9 +32,6 @@ namespace QuizGenerator02.Tools
 		/// <summary>
 		/// Id By name.
 		/// </summary>
-		/// <returns>The by name.</returns>
-		/// <param name="name">Name.</param>
-		/// <param name="lang">Lang.</param>
 		public async static Task<string> IdByName(string name, string lang)
         {
             // A null language falls back to the app's main language.
@@ -54,14 +46,14 @@ namespace QuizGenerator02.Tools
             string jsonResult = await HttpTool.getStringFromUrl(request);
             Log.Trace($"request:{request}; result: {jsonResult}");
             var rawJson = JObject.Parse(jsonResult);
-            var way = rawJson.SelectToken("entities");
-            if (way != null)
+            var entities = rawJson.SelectToken("entities");
+            if (entities != null)
             {
                 // Only the first key under "entities" is returned; null comes back when that
                 // section is absent or empty.
-                foreach (var k in (JObject)way)
+                foreach (var entity in (JObject)entities)
                 {
-                    return k.Key;
+                    return entity.Key;
                 }
             }
             return null;

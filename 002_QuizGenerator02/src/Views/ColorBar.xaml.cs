@@ -75,37 +75,37 @@ namespace QuizGenerator02.Views
                 boxViews = new List<BoxView>();
                 // Rebuilding halts any running countdown until the next forced start.
                 stop = true;
-                for (int a = 0; a < max; a++)
+                for (int i = 0; i < max; i++)
                 {
-                    var b = new BoxView
+                    var boxView = new BoxView
                     {
-                        BackgroundColor = (Color)Color.FromHex("#aaffffff"),
+                        BackgroundColor = Color.FromHex("#aaffffff"),
                         CornerRadius = 13
                     };
-                    float percent = (float)a / (float)max;
+                    float percent = (float)i / (float)max;
                     switch (cbt)
                     {
                         case ColorBarType.GreenToRed:
                             // Percent runs from 0 up to just under 1, so each channel is clamped:
                             // green stays full for the first half, red for the second.
-                            b.BackgroundColor = new Color(2 * percent, 2 * (1 - percent), 0);
+                            boxView.BackgroundColor = new Color(2 * percent, 2 * (1 - percent), 0);
                             break;
                         case ColorBarType.RedToGreen:
-                            b.BackgroundColor = new Color(2 * (1 - percent), 2 * percent, 0);
+                            boxView.BackgroundColor = new Color(2 * (1 - percent), 2 * percent, 0);
                             break;
                         case ColorBarType.RightWrongAscending:
-                            b.BackgroundColor = Color.FromHex("#66ffffff");
+                            boxView.BackgroundColor = Color.FromHex("#66ffffff");
                             break;
                         case ColorBarType.RightWrongDescending:
-                            b.BackgroundColor = Color.FromHex("#66ffffff");
+                            boxView.BackgroundColor = Color.FromHex("#66ffffff");
                             break;
                         default:
                             break;
                     }
-                    BoxViewGrid.Children.Add(b, a, 0);
-                    boxViews.Add(b);
+                    BoxViewGrid.Children.Add(boxView, i, 0);
+                    boxViews.Add(boxView);
                     if (timer)
-                        b.Opacity = 0.1;
+                        boxView.Opacity = 0.1;
                     BoxViewGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                 }
             });
@@ -174,11 +174,11 @@ namespace QuizGenerator02.Views
 
         public void SetBV(int nr, bool right)
         {
-            float a = 1 - (float)nr / (float)max;
+            float shade = 1 - (float)nr / (float)max;
             if (nr != -1)
             {
                 // Earlier questions get brighter shades: nr 0 gives green 0.8 or red 1.0.
-                boxViews[nr].BackgroundColor = right ? new Color(0, a * 0.3f + 0.5f, 0) : new Color(a * 0.3f + 0.7f, 0, 0);
+                boxViews[nr].BackgroundColor = right ? new Color(0, shade * 0.3f + 0.5f, 0) : new Color(shade * 0.3f + 0.7f, 0, 0);
                 Animations.FadeOutAndIn(boxViews[nr], 2);
             }
             // The segment after the answered one is highlighted as the current question.
