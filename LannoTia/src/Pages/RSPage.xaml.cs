@@ -354,7 +354,7 @@ namespace LannoTia.Pages
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Padding = 0,
-                    Content = new GiphyView() { AutoScale = true, Clickable = false, Value = giphyText, HorizontalOptions = LayoutOptions.FillAndExpand, FAText ="\uf164" }
+                    Content = new GiphyView() { AutoScale = true, Clickable = false, Value = giphyText, HorizontalOptions = LayoutOptions.FillAndExpand, FAText = FAChars.thumbs_up }
                 });
                 content.Children.Add(titleLabel);
             }

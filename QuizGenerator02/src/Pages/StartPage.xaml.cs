@@ -32,7 +32,7 @@ namespace QuizGenerator02.Pages
         ActionButton DebugButton, GeneratorButton, GeneratorQuizButton,TestButton;
         bool isAmerica = false;
         int prevCount = 0;
-        GamePage gp = null;
+        GamePage gamePage = null;
         bool showCarousel;
         Tools.INotificationManager notificationManager;
         static NotificationTool.NotificationDelegate notificationClick;
@@ -60,8 +60,8 @@ namespace QuizGenerator02.Pages
                 // ShowNotification waits on initTask before it looks up the entity. Only the newest
                 // start page handles them.
                 notificationManager.NotificationClickReceived -= notificationClick;
-                notificationClick = (str1, str2) => {
-                    ShowNotification(str1, str2);
+                notificationClick = (title, message) => {
+                    ShowNotification(title, message);
                 };
                 notificationManager.NotificationClickReceived += notificationClick;
 
@@ -141,13 +141,13 @@ namespace QuizGenerator02.Pages
                             // is created once and reused on later taps.
                             if (RSPrefs.LevelUnlock == 1)
                             {
-                                if (gp == null)
+                                if (gamePage == null)
                                 {
-                                    gp = new GamePage(Level.AllLevels[0]);
+                                    gamePage = new GamePage(Level.AllLevels[0]);
                                 }
 
-                                await Application.Current.MainPage.Navigation.PushAsync(gp, true);
-                                gp.Start();
+                                await Application.Current.MainPage.Navigation.PushAsync(gamePage, true);
+                                gamePage.Start();
                             }
                             else
                             {
@@ -632,7 +632,7 @@ namespace QuizGenerator02.Pages
             };
             var startGameIcon = new FontAwesomeLabel
             {
-                Text = "\uF11B",
+                Text = FAChars.gamepad,
                 FontSize = 50,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,

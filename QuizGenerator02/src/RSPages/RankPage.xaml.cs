@@ -471,7 +471,7 @@ namespace QuizGenerator02.RSPages
             RankButton = new ActionButton { BackgroundColor = transparent, Opacity = 1, FaChar = "\uF19D" };
             AwardsButton = new ActionButton { BackgroundColor = transparent, Opacity = 0.5, FaChar = "\uF091" };
             RankListButton = new ActionButton { BackgroundColor = transparent, Opacity = 0.5, FaChar = "\uF0CB" };
-            WikiButton = new ActionButton { BackgroundColor = transparent, FaChar = "\uF0EB" };
+            WikiButton = new ActionButton { BackgroundColor = transparent, FaChar = FAChars.lightbulb_o };
 
             BottomLayout = new StackLayout
             {

@@ -30,7 +30,7 @@ namespace QuizGenerator02.Tools
             int randomNumber = random.Next(0, 4);
             Label label = new Label() { Text = TranslatorLibrary.Translator.Dic.RateThisApp, FontSize = 15, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center,
                 VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment=TextAlignment.Center, FontAttributes=FontAttributes.Bold };
-            GiphyView giphyView = new GiphyView() { AutoScale = true, Clickable=false, Value="Please", HeightRequest=300, FAText = "\uF164"};
+            GiphyView giphyView = new GiphyView() { AutoScale = true, Clickable=false, Value="Please", HeightRequest=300, FAText = FAChars.thumbs_up};
             sl.Children.Add(giphyView);
             sl.Children.Add(label);
 
@@ -38,27 +38,27 @@ namespace QuizGenerator02.Tools
             StackLayout starLayout = new StackLayout();
             starLayout.Orientation = StackOrientation.Horizontal;
 
-            ActionButton but1 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star};
-            but1.ActionClick += () => PreesedOk();
-            starLayout.Children.Add(but1);
-            ActionButton but2 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
-            but2.ActionClick += () => PreesedOk();
-            starLayout.Children.Add(but2);
-            ActionButton but3 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
-            but3.ActionClick += () => PreesedOk();
-            starLayout.Children.Add(but3);
-            ActionButton but4 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
-            but4.ActionClick += () => PreesedNeg();
-            starLayout.Children.Add(but4);
-            ActionButton but5 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
-            but5.ActionClick += () => PreesedNeg();
-            starLayout.Children.Add(but5);
+            ActionButton star1 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star};
+            star1.ActionClick += () => WriteMail();
+            starLayout.Children.Add(star1);
+            ActionButton star2 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
+            star2.ActionClick += () => WriteMail();
+            starLayout.Children.Add(star2);
+            ActionButton star3 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
+            star3.ActionClick += () => WriteMail();
+            starLayout.Children.Add(star3);
+            ActionButton star4 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
+            star4.ActionClick += () => RateInStore();
+            starLayout.Children.Add(star4);
+            ActionButton star5 = new ActionButton() { BackgroundColor = Color.White, TextColor = RSPrefs.AppColor, FaChar = FAChars.star };
+            star5.ActionClick += () => RateInStore();
+            starLayout.Children.Add(star5);
             
             sl.Children.Add(starLayout);
 
             Button laterButton = new Button() { Text = TranslatorLibrary.Translator.Dic.RateLater, BackgroundColor = Color.White, TextColor = Config.MainColor};
 
-            async void PreesedOk()
+            async void WriteMail()
             {
                 RSPrefs.Rated.Set(true);
                 try
@@ -75,7 +75,7 @@ namespace QuizGenerator02.Tools
                 taskCompletionSource.TrySetResult(true);
             }
 
-            void PreesedNeg()
+            void RateInStore()
             {
                 PlatformTools.Rate();
                 RSPrefs.Rated.Set(true);
